@@ -6,16 +6,14 @@ using LORVAVEX.MINETRA.WinForms.Common;
 using LORVAVEX.MINETRA.CoreFoundation.CHK_NET.EntityObjects;
 using System.Windows.Forms;
 using LORVAVEX.MINETRA.CoreFoundation.Chk_Net.BusinessLayer;
-using LORVAVEX.MINETRA.CoreFoundation.HBKS.GuardataCore;
 using LORVAVEX.MINETRA.CoreFoundation.MinetraLicenseService;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation;
-using LORVAVEX.MINETRA.CoreFoundation.CHK_NET.DataAccess;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
+using AuditaNETVeltevikCore.BusinessLayer;
 using LORVAVEX.MINETRA.WinForms;
-using LORVAVEX.PROCNASA.BusinessLayer;
-using LORVAVEX.PROCNASA.GLOBAL;
-using LORVAVEX.PROCNASA.DataAccess;
+using LORVAVEX.EVRERA.BusinessLayer;
+using LORVAVEX.EVRERA.GLOBAL;
+using LORVAVEX.EVRERA.DataAccess;
 using AuditaNETVeltevik.Forms;
 using System.Text.RegularExpressions;
 using System.IO.Pipes;
@@ -227,7 +225,7 @@ namespace AuditaNETVeltevik.Classes
                 // Connect() with no timeout blocks until a server is listening on that pipe, so
                 // CHKAUTO only finishes when another process hosts it.
                 ClientStream = new NamedPipeClientStream(Server);
-                LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ChkAuditaNET Verify = new LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ChkAuditaNET();
+                AuditaNETVeltevikCore.BusinessLayer.ChkAuditaNET Verify = new AuditaNETVeltevikCore.BusinessLayer.ChkAuditaNET();
                 ClientStream.Connect();
                 Verify.ProgressPercent += ProgressPercent;
                 Verify.ExecuteAssemblyBookStructure();

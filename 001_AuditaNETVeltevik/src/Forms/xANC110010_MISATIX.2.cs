@@ -1,21 +1,6 @@
-using NASA.CONSOFT.Core.BusinessLayer.Report;
-using NASA.CONSOFT.Core.BusinessLayer.Utilities;
-using NASA.CONSOFT.Core.EntityObjects.Report;
-using NASA.CONSOFT.Core.WinForms.Forms;
-using NASA.CONSOFT.Presentacion;
-using NASA.CONSOFT.Satelites.Guardata;
-using NASA.CONSOFT.Satelites.Guardata.Core.BusinessLayer;
-using NASA.CONSOFT.Satelites.Guardata.Core.EntityObjects;
-using NASA.CONSOFT.Satelites.Guardata.Data;
-using NASA.CONSOFT.Satelites.Guardata.Erp;
-using NASA.CONSOFT.Satelites.Guardata.Erp.Classes;
-using NASA.CONSOFT.Satelites.Guardata.Erp.E100.Classes;
-using NASA.CONSOFT.Satelites.Guardata.Erp.E100.Querys;
-using NASA.CONSOFT.Satelites.Guardata.Erp.Map;
-using NASA.CONSOFT.Satelites.Guardata.Erp.Querys;
-using NASA.CONSOFT.Satelites.Guardata.Presentation;
-using NASA.CONSOFT.WinForms;
-using NASA.CONSOFT.WinForms.Utilities;
+using GuardataVeltevikCore.BusinessLayer;
+using GuardataVeltevikCore.EntityObjects;
+using LORVAVEX.MINETRA.WinForms;
 using System;
 
 namespace AuditaNETVeltevik.Forms

@@ -6,34 +6,23 @@ namespace AuditaNETVeltevik.Forms
     using System.Text.RegularExpressions;
     using System.Windows.Forms;
     using System.Xml;
-    using NASA.MINETRA.CoreFoundation.eBook;
-    using NASA.MINETRA.CoreFoundation.eBook.BusinessLayer;
-    using NASA.MINETRA.CoreFoundation.eBook.EntityObjects;
-    using NASA.MINETRA.Presentation;
-    using NASA.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
-    using NASA.MINETRA.Satelites.Guardata.Core.BusinessLayer;
-    using NASA.MINETRA.Satelites.Guardata.Core.DataAccess;
-    using NASA.MINETRA.Satelites.Guardata.Core.EntityObjects;
-    using NASA.MINETRA.WinForms;
-    using NASA.MINETRA.WinForms.Common;
-    using NASA.MINETRA.WinForms.eBook;
-    using NASA.PROCNASA.BusinessLayer;
-    using NASA.PROCNASA.GLOBAL;
-    using NASA.PROCNASA.WinForms;
-    using NASA.PROCNASA.WinForms.Winforms;
-    using Winforms.NASA.WinForms.Winforms;
+    using LORVAVEX.MINETRA.CoreFoundation.eBook;
+    using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
+    using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
+    using AuditaNETVeltevikCore.BusinessLayer;
+    using GuardataVeltevikCore.BusinessLayer;
+    using GuardataVeltevikCore.EntityObjects;
+    using LORVAVEX.MINETRA.WinForms;
+    using LORVAVEX.MINETRA.WinForms.Common;
+    using LORVAVEX.EVRERA.BusinessLayer;
+    using LORVAVEX.EVRERA.GLOBAL;
     using DevExpress.XtraEditors;
     using DevExpress.XtraEditors.Repository;
     using DevExpress.XtraBars;
     using DevExpress.XtraBars.Ribbon;
-    using DevExpress.XtraBars.Ribbon.Gallery;
     using DevExpress.XtraGrid.Columns;
     using DevExpress.XtraGrid.Views.Grid;
     using DevExpress.XtraGrid.Views.Base;
-    using Common;
-    using EntityObjects;
-    using BusinessLayer;
-    using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
     public partial class xANC110010_MISATIX : eBookGeneralRibbonForm
     {
@@ -207,7 +196,7 @@ namespace AuditaNETVeltevik.Forms
                     // Verificar que solo un comprobante esté seleccionado
                     if (TempGridCheckMarkSelection != null && TempGridCheckMarkSelection.SelectedCount == 1)
                     {
-                        using (Transactions.xANV100010 shw = new Transactions.xANV100010())
+                        using (xANV100010 shw = new xANV100010())
                         {
                             CLS_gMaestraInfo gMaestraTL = TempGridCheckMarkSelection.GetSelectedRow(0) as CLS_gMaestraInfo;
 
@@ -244,7 +233,7 @@ namespace AuditaNETVeltevik.Forms
                     
                     if (TempGridCheckMarkSelection != null && TempGridCheckMarkSelection.SelectedCount == 1)
                     {
-                        using (Transactions.xANV100010 shw = new Transactions.xANV100010())
+                        using (xANV100010 shw = new xANV100010())
                         {
                             CLS_gMaestraInfo gMaestraTL = TempGridCheckMarkSelection.GetSelectedRow(0) as CLS_gMaestraInfo;
 
@@ -480,7 +469,7 @@ namespace AuditaNETVeltevik.Forms
                         FolderBrowserDialog objFolder = new FolderBrowserDialog();
                         // The folder dialog opens at the user profile only for this one license
                         // serial. Every other license uses the dialog's default root.
-                        if (NASA.PROCNASA.GLOBAL.CONFIG.LicenseSerial == "GRUP-OXIG-NUX0-0000")
+                        if (LORVAVEX.EVRERA.GLOBAL.CONFIG.LicenseSerial == "GRUP-OXIG-NUX0-0000")
                         {
                             objFolder.RootFolder = Environment.SpecialFolder.UserProfile;
                         }

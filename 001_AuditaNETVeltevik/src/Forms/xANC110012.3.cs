@@ -1,4 +1,3 @@
-using DevExpress.Data.Mask;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -6,20 +5,17 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraSplashScreen;
-using LORVAVEX.CONSOFT.CoreFoundation.Chk_Net.BusinessLayer;
-using LORVAVEX.CONSOFT.CoreFoundation.CHK_NET.EntityObjects;
-using LORVAVEX.CONSOFT.CoreFoundation.eBook.BusinessLayer;
-using LORVAVEX.CONSOFT.CoreFoundation.eBook.EntityObjects;
-using LORVAVEX.CONSOFT.Satelites.AuditaNET.Core.BusinessLayer;
-using LORVAVEX.CONSOFT.Satelites.AuditaNET.Core.Classes;
-using LORVAVEX.CONSOFT.Satelites.AuditaNET.Core.EntityObjects;
-using LORVAVEX.CONSOFT.Satelites.Guardata.Core.BusinessLayer;
-using LORVAVEX.CONSOFT.Satelites.Guardata.Core.EntityObjects;
-using LORVAVEX.CONSOFT.WinForms;
-using LORVAVEX.CONSOFT.WinForms.Common;
-using LORVAVEX.CONSOFT.WinForms.Common.Classes;
-using LORVAVEX.CONSOFT.WinForms.Common.Classes.Controller.XtraGridControllers;
-using LORVAVEX.CONSOFT.WinForms.eBook;
+using LORVAVEX.MINETRA.CoreFoundation.Chk_Net.BusinessLayer;
+using LORVAVEX.MINETRA.CoreFoundation.CHK_NET.EntityObjects;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
+using AuditaNETVeltevikCore.BusinessLayer;
+using AuditaNETVeltevikCore.EntityObjects;
+using GuardataVeltevikCore.BusinessLayer;
+using GuardataVeltevikCore.EntityObjects;
+using LORVAVEX.MINETRA.WinForms;
+using LORVAVEX.MINETRA.WinForms.Common;
+using LORVAVEX.MINETRA.WinForms.Common.Classes;
 using System;
 using System.Collections;
 using System.Data;
@@ -155,7 +151,7 @@ namespace AuditaNETVeltevik.Forms
                         if (!Directory.Exists(tempPath))
                             Directory.CreateDirectory(tempPath);
                         string fileName = Path.Combine(tempPath, entoFile.FileName);
-                        LORVAVEX.PROCNASA.BusinessLayer.CLS_FileAccess.WriteFile(fileName, entoFile.FileData);
+                        LORVAVEX.EVRERA.BusinessLayer.CLS_FileAccess.WriteFile(fileName, entoFile.FileData);
 
                         // The temporary PDF is opened with the shell's default handler and deleted
                         // only after that process exits and a further 3-second pause. The delete
@@ -185,7 +181,7 @@ namespace AuditaNETVeltevik.Forms
                             if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                             {
                                 CLS_FileAttachInfo InfoAgrega = new CLS_FileAttachInfo();
-                                CLS_FileAttach oConnFile = new CLS_FileAttach() { ConnectionString = LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString };
+                                CLS_FileAttach oConnFile = new CLS_FileAttach() { ConnectionString = LORVAVEX.EVRERA.GLOBAL.CONFIG.SystemConnectionString };
                                 InfoAgrega.AttachDate = DateTime.Today;
                                 InfoAgrega.IdSec = oCLS_gMaestraInfo.ID;
                                 InfoAgrega.ProgramSec = "GuardataPDF";
@@ -241,7 +237,7 @@ namespace AuditaNETVeltevik.Forms
 
                             string RutaDescarga = "";
                             FolderBrowserDialog RutaDescargaDialog = new FolderBrowserDialog();
-                            if (LORVAVEX.PROCNASA.GLOBAL.CONFIG.LicenseSerial == "AAAA-BBBB-CCC0-0000")
+                            if (LORVAVEX.EVRERA.GLOBAL.CONFIG.LicenseSerial == "AAAA-BBBB-CCC0-0000")
                                 RutaDescargaDialog.RootFolder = Environment.SpecialFolder.UserProfile;
                             // If the folder dialog is cancelled, SelectedPath is empty and the
                             // export is skipped without a message.
@@ -376,7 +372,7 @@ namespace AuditaNETVeltevik.Forms
                                         if (entoFiles != null)
                                             if (entoFiles.Id > 0)
                                             {
-                                                LORVAVEX.PROCNASA.BusinessLayer.CLS_FileAccess.WriteFile(PDFFileNameFinalPath, entoFiles.FileData);
+                                                LORVAVEX.EVRERA.BusinessLayer.CLS_FileAccess.WriteFile(PDFFileNameFinalPath, entoFiles.FileData);
                                                 // The log entry is written only for stored
                                                 // attachments, not for PDFs rendered from the
                                                 // report. Its name uses an .xml extension built from
@@ -661,7 +657,7 @@ namespace AuditaNETVeltevik.Forms
 
                 if (entoProyecto != null)
                 {
-                    var oCnn = new LORVAVEX.PROCNASA.BusinessLayer.CLS_Config99();
+                    var oCnn = new LORVAVEX.EVRERA.BusinessLayer.CLS_Config99();
                     oCnn = oCLS_Project.GetConnectionStringsObject(entoProyecto);
 
                     // Returns an empty string when the project is not found; other errors are
@@ -691,7 +687,7 @@ namespace AuditaNETVeltevik.Forms
 
                 if (entoProyecto != null)
                 {
-                    var oCnn = new LORVAVEX.PROCNASA.BusinessLayer.CLS_Config99();
+                    var oCnn = new LORVAVEX.EVRERA.BusinessLayer.CLS_Config99();
                     oCnn = oCLS_Project.GetConnectionStringsObject(entoProyecto);
 
                     // Same lookup as the connection search, but returns the database system value.

@@ -1,42 +1,25 @@
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraLayout;
 using DevExpress.XtraPivotGrid;
-using LORVAVEX.CONSOFT;
-using LORVAVEX.CONSOFT.Core;
-using LORVAVEX.CONSOFT.Data;
-using LORVAVEX.CONSOFT.Logic;
-using LORVAVEX.CONSOFT.Modules.IOsFile;
-using LORVAVEX.CONSOFT.Presentation;
-using LORVAVEX.CONSOFT.Satelites.Guardata.Core.BusinessLayer;
-using LORVAVEX.CONSOFT.Satelites.Guardata.Core.EntityObjects;
-using LORVAVEX.CONSOFT.Satelites.Guardata.Core.Logic;
-using LORVAVEX.CONSOFT.Settings;
-using LORVAVEX.CONSOFT.WinForms;
-using LORVAVEX.CONSOFT.WinForms.Common;
-using LORVAVEX.CONSOFT.WinForms.DataControls;
-using LORVAVEX.PROCNASA;
-using LORVAVEX.PROCNASA.BackgroundTask;
-using LORVAVEX.PROCNASA.Controls;
-using LORVAVEX.PROCNASA.DataAccess;
-using LORVAVEX.PROCNASA.DataAccess.Extractor;
-using LORVAVEX.PROCNASA.DataAccess.Formatter;
-using LORVAVEX.PROCNASA.NETReportingTools;
-using LORVAVEX.PROCNASA.SystemConfiguration;
+using LORVAVEX.MINETRA;
+using GuardataVeltevikCore.BusinessLayer;
+using GuardataVeltevikCore.EntityObjects;
+using LORVAVEX.MINETRA.WinForms;
+using LORVAVEX.MINETRA.WinForms.Common;
+using LORVAVEX.EVRERA;
+using LORVAVEX.EVRERA.BackgroundTask;
+using LORVAVEX.EVRERA.Controls;
+using LORVAVEX.EVRERA.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using static AuditaNETVeltevik.Forms.CommonFunctions;
 using AuditaNETVeltevik.Controls;
-using LORVAVEX.CONSOFT.Satelites.Guardata.Core.EntityObjects.Replicacion;
 using GuardataVeltevikCore.BusinessLayer;
 using GuardataVeltevikCore.EntityObjects;
-using AuditaNETVeltevikCore.Utilities.Satelite;
-using AuditaNETVeltevikCore.Utilities;
 using CLS_gMaestraInfo = GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo;
 using CLS_gMaestraBAL = GuardataVeltevikCore.BusinessLayer.CLS_gMaestraBAL;
 
@@ -541,11 +524,11 @@ namespace AuditaNETVeltevik.Forms
                 {
                     if (TempGridCheckMarkSelection != null && TempGridCheckMarkSelection.SelectedCount > 0)
                     {
-                        List<LORVAVEX.CONSOFT.Satelites.Guardata.Core.EntityObjects.CLS_gMaestraInfo> gMaestraInfoList = new List<LORVAVEX.CONSOFT.Satelites.Guardata.Core.EntityObjects.CLS_gMaestraInfo>();
+                        List<GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo> gMaestraInfoList = new List<GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo>();
                         // Rows are cast to the CONSOFT CLS_gMaestraInfo type, which the dialog
                         // expects. It is not the aliased Veltevik type used in the grid lists.
                         for (int index = 0; index < TempGridCheckMarkSelection.SelectedCount; index++)
-                            gMaestraInfoList.Add(TempGridCheckMarkSelection.GetSelectedRow(index) as LORVAVEX.CONSOFT.Satelites.Guardata.Core.EntityObjects.CLS_gMaestraInfo);
+                            gMaestraInfoList.Add(TempGridCheckMarkSelection.GetSelectedRow(index) as GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo);
 
                         if (gMaestraInfoList.Count > 0)
                         {

@@ -4,30 +4,27 @@ using System.Linq;
 using System.Data;
 using System.IO;
 using System.Text;
-using NASA.MODELO.Constants;
-using NASA.PROCNASA.BackgroundTask;
-using NASA.PROCNASA.Controls;
+using LORVAVEX.EVRERA.BackgroundTask;
+using LORVAVEX.EVRERA.Controls;
 using System.Windows.Forms;
-using NASA.PROCNASA.Classes;
 using AuditaNETVeltevik.Classes;
-using NASA.MINETRA.CoreFoundation.eBook.BusinessLayer;
-using NASA.MINETRA.CoreFoundation.eBook.EntityObjects;
-using DevExpress.XtraGrid.Views.Layout;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using DevExpress.XtraGrid.Views.Base;
 using System.Diagnostics;
-using NASA.MINETRA.WinForms.Common.Classes;
-using NASA.MINETRA.WinForms.Common;
+using LORVAVEX.MINETRA.WinForms.Common.Classes;
+using LORVAVEX.MINETRA.WinForms.Common;
 using GuardataVeltevikCore.EntityObjects;
 using GuardataVeltevikCore.BusinessLayer;
-using NASA.MINETRA.WinForms;
+using LORVAVEX.MINETRA.WinForms;
 using AuditaNETVeltevikCore.EntityObjects;
-using NASA.MINETRA.Satelites.Guardata.Core.BusinessLayer;
-using NASA.MINETRA.Satelites.Guardata.Core.EntityObjects;
-using NASA.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
-using NASA.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
+using GuardataVeltevikCore.BusinessLayer;
+using GuardataVeltevikCore.EntityObjects;
+using AuditaNETVeltevikCore.EntityObjects;
+using AuditaNETVeltevikCore.BusinessLayer;
 using DevExpress.Utils;
 using GuardataVeltevikCore;
-using NASA.MINETRA.Satelites.Guardata.Core;
+using GuardataVeltevikCore;
 
 namespace AuditaNETVeltevik.Forms
 {
@@ -66,11 +63,11 @@ namespace AuditaNETVeltevik.Forms
             public bool ImportEspirit;
             public string ReportNamegComprobante;
             public string ReportNamegRecibos;
-            public NASA.MINETRA.Satelites.Guardata.Core.EntityObjects.CLS_gMaestraInfo.FieldNames FieldsMaestra;
-            public CLS_GruposComprobantes_BAL GruposBAL;
-            public CLS_GruposNombres_BAL GruposNombresBAL;
+            public GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo.FieldNames FieldsMaestra;
+            public CLS_GruposComprobantesBAL GruposBAL;
+            public CLS_GruposNombresBAL GruposNombresBAL;
             public CLS_gMaestraBAL m_gMaestraBAL;
-            public CLS_Agrupaciones_BAL AgrupacionesBAL;
+            public CLS_AgrupacionesBAL AgrupacionesBAL;
             public CLS_gComprobanteBAL ComprobanteBAL;
             public CLS_ReciboBAL ReciboBAL;
             public bool ShowTaxes;
@@ -494,7 +491,7 @@ namespace AuditaNETVeltevik.Forms
             return pathName;
         }
 
-        private double ToCurrency(double _value, NASA.MINETRA.Satelites.Guardata.Core.EntityObjects.CLS_gMaestraInfo _gInfo)
+        private double ToCurrency(double _value, GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo _gInfo)
         {
             // Amounts already converted to local currency are returned untouched, so the rate is
             // never applied twice.

@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using AuditaNETVeltevikCore.BusinessLayer;
+using AuditaNETVeltevikCore.EntityObjects;
+using GuardataVeltevikCore.BusinessLayer;
+using GuardataVeltevikCore.EntityObjects;
+
+namespace AuditaNETVeltevik.Forms.Clasificaciones
+{
+    /// <summary>
+    /// Reporte de una clasificación: los comprobantes de la agrupación en el año y mes, con su total,
+    /// del programa indicado (AuditaNET lee los libros del SAT, Guardata los suyos). Los botones de
+    /// configuración permiten consultar otro año y mes.
+    /// </summary>
+    public class xANC320010 : Form
+    {
+        public int AgrupacionId { get; set; }
+        public string GroupName { get; set; }
+        public bool ShowConfigurationButtons { get; set; } = true;
+        public int Anio { get; set; }
+        public int Mes { get; set; }
+        public string _ProgramName { get; set; }
+        internal readonly DataGridView ComprobantesGrid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false };
+        internal readonly Label TotalLabel = new Label { Dock = DockStyle.Bottom, Height = 24 };
+        internal readonly FlowLayoutPanel ConfigurationPanel = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 32 };
+        internal readonly NumericUpDown AnioNumericUpDown = new NumericUpDown { Minimum = 2011, Maximum = 2100 };
+        internal readonly NumericUpDown MesNumericUpDown = new NumericUpDown { Minimum = 1, Maximum = 12 };
+        internal readonly Button ActualizarButton = new Button { Text = "Actualizar" };
+
+        public xANC320010()
+        {
+            Width = 900;
+            Height = 500;
+            StartPosition = FormStartPosition.CenterParent;
+            ConfigurationPanel.Controls.AddRange(new Control[] { AnioNumericUpDown, MesNumericUpDown, ActualizarButton });
+            Controls.Add(ComprobantesGrid);
+            Controls.Add(ConfigurationPanel);
+            Controls.Add(TotalLabel);
+            ActualizarButton.Click += (s, e) => { Anio = (int)AnioNumericUpDown.Value; Mes = (int)MesNumericUpDown.Value; LoadReport(); };
+            Load += (s, e) =>
+            {
+                ConfigurationPanel.Visible = ShowConfigurationButtons;
+                AnioNumericUpDown.Value = Math.Max(AnioNumericUpDown.Minimum, Anio);
+                MesNumericUpDown.Value = Math.Max(1, Mes);
+                LoadReport();
+            };
+        }
+
+        internal void LoadReport()
+        {
+            bool auditaNET = _ProgramName == "AuditaNET";
+            CLS_AgrupacionesBAL agrupacionesBAL = auditaNET ? new CLS_AgrupacionesSAT_BAL() : new CLS_AgrupacionesBAL();
+            CLS_gMaestraBAL gMaestraBAL = auditaNET ? new CLS_gMaestraSAT_BAL() : new CLS_gMaestraBAL();
+            CLS_gMaestraInfo.FieldNames fields = auditaNET ? new CLS_gMaestraSATFieldNames() : new CLS_gMaestraInfo.FieldNames();
+            CLS_AgrupacionesInfo agrupacion = agrupacionesBAL.GetEntityObjects(AgrupacionId);
+            Text = string.Format("{0} - {1} {2}/{3}", _ProgramName, GroupName, Mes, Anio);
+            var list = agrupacion == null ? new System.Collections.Generic.List<CLS_gMaestraInfo>()
+                : gMaestraBAL.GetEntityObjectsbyMesAño(Mes, Anio, false, fields, auditaNET ? 1 : 0, agrupacion.Origen).FindAll(x => x.AgrupacionId == AgrupacionId);
+            ComprobantesGrid.DataSource = list.Select(x => new { x.ID, x.Serie, x.Folio, x.uuid, x.RFCEmisor, x.RFCReceptor, x.Cancelado, x.Subtotal, x.Iva, x.Total }).ToList();
+            TotalLabel.Text = string.Format("{0} comprobantes   Total: {1:N2}", list.Count, list.Sum(x => x.Total));
+        }
+    }
+}
