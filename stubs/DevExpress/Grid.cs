@@ -243,6 +243,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             Columns = new GridColumnCollection(this);
             OptionsView = new GridOptionsView(this);
+            grid.DefaultCellStyle.WrapMode = DataGridViewTriState.False;
             findPanel.Controls.Add(new Label { Text = "Buscar:", Location = new Point(6, 7), AutoSize = true });
             findPanel.Controls.Add(findBox);
             findBox.TextChanged += (s, e) => RefreshRows();

@@ -15,6 +15,7 @@ namespace AuditaNET.Tests
     public sealed class Dialogs : IDisposable
     {
         public readonly List<string> Messages = new List<string>();
+        public Action<string> Said = m => { };
         public DialogResult Reply = DialogResult.Yes;
         public string Folder, File;
         readonly Dictionary<Type, Action<Form>> handlers = new Dictionary<Type, Action<Form>>();
@@ -40,6 +41,7 @@ namespace AuditaNET.Tests
                 if (f.GetType().Name == "MessageBoxForm")
                 {
                     Messages.Add((string)Field("msgbox_text"));
+                    Said(Messages.Last());
                     f.DialogResult = (MessageBoxButtons)Field("msgbox_buttons") == MessageBoxButtons.OK ? DialogResult.OK : Reply;
                 }
                 else if (f.GetType().Name == "DialogForm")
