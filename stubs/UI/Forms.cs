@@ -66,7 +66,8 @@ namespace LORVAVEX.MINETRA.WinForms
             grid = new DataGridView
             {
                 Dock = DockStyle.Fill, DataSource = table, ReadOnly = true, AllowUserToAddRows = false,
-                RowHeadersVisible = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill
+                RowHeadersVisible = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill,
+                BackgroundColor = System.Drawing.SystemColors.Window
             };
             Controls.Add(grid);
             table.RowChanged += Table_RowChanged;

@@ -54,7 +54,7 @@ namespace AuditaNET.Tests
                 else if (handlers.TryGetValue(f.GetType(), out Action<Form> handler))
                 {
                     handlers.Remove(f.GetType());
-                    handler(f);
+                    f.BeginInvoke(handler, f);
                 }
             }
         }

@@ -124,10 +124,7 @@ namespace AuditaNET.Tests
         {
             string temp = Path.Combine(Application.StartupPath, "Temp");
             if (Directory.Exists(temp)) Directory.Delete(temp, true);
-            bool checkedScreen = false;
-            using (Dialogs dialogs = new Dialogs().On<xANC110012>(f => { check(f); checkedScreen = true; f.Close(); }))
-                Perform("ANAA", dialogs, parameters);
-            Assert.True(checkedScreen);
+            Screen.Run((f, dialogs) => check(f), parameters);
         }
 
         [Fact]

@@ -112,7 +112,7 @@ namespace AuditaNETVeltevik.Forms {
                 bEnableEvents = false;
                 try {
                     m_IsCancelledVisible = !m_IsCancelledVisible;
-                    ShowCancelledbarButtonItem.Caption = (m_IsCancelledVisible ? "Ocultar" : "Mostrar") + "canceladas";
+                    ShowCancelledbarButtonItem.Caption = (m_IsCancelledVisible ? "Ocultar" : "Mostrar") + " canceladas";
                     bEnableEvents = true;
                     SearchSimpleButton.PerformClick();
                 } catch (Exception ex) {

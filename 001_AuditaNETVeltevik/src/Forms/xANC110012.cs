@@ -292,7 +292,11 @@ namespace AuditaNETVeltevik.Forms
                 switch (e.Response.StepCustom)
                 {
                     case "ERROR":
+                        this.SetProgramMessage(string.Empty);
+                        LoadingSplash.Hide();
                         MessageBox.Show(string.Format("El proceso terminó con error: {0}", e.Response.MssgError), "Información", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        ctrL_GeneralAgrupacion1.pivot.Enabled = true;
+                        bEnableEvents = true;
                         break;
 
                     case "MESSAGE":
