@@ -48,8 +48,13 @@ namespace AuditaNET.Tests
                 {
                     object owner = Field("owner");
                     if (owner is FolderBrowserDialog fb && Folder != null) fb.SelectedPath = Folder;
-                    if (owner is FileDialog fd && File != null) fd.FileName = File;
-                    f.DialogResult = (owner is FolderBrowserDialog ? Folder : File) == null ? DialogResult.Cancel : DialogResult.OK;
+                    if (owner is FileDialog && File != null)
+                    {
+                        ((Control)Private(owner, "fileNameComboBox")).Text = File;
+                        ((Button)Private(owner, "openSaveButton")).PerformClick();
+                    }
+                    else
+                        f.DialogResult = owner is FolderBrowserDialog && Folder != null ? DialogResult.OK : DialogResult.Cancel;
                 }
                 else if (handlers.TryGetValue(f.GetType(), out Action<Form> handler))
                 {
@@ -58,6 +63,8 @@ namespace AuditaNET.Tests
                 }
             }
         }
+
+        static object Private(object o, string name) => typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
         /// <summary>Runs the message loop until the condition holds.</summary>
         public static void Pump(Func<bool> until, int timeoutMs = 15000)

@@ -8,6 +8,8 @@ using GuardataVeltevikCore.DataLayer;
 using GuardataVeltevikCore.EntityObjects;
 using LORVAVEX.EVRERA.DataAccess;
 using LORVAVEX.EVRERA.GLOBAL;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -86,7 +88,16 @@ namespace AuditaNET.Tests
             }
             SqlHelper.Save(CONFIG.SystemConnectionString, sys);
             foreach (CLS_gMaestraInfo v in Vouchers("SAT")) new CLS_gMaestraSAT_DAL().Save(v);
-            foreach (CLS_gMaestraInfo v in Vouchers("")) new CLS_gMaestraDAL().Save(v);
+            int pdf = new CLS_FileAttach().Save(new CLS_FileAttachInfo { AttachDate = DateTime.Today, IdSec = 4, ProgramSec = "GuardataPDF", FileName = "A4.pdf", FileData = Pdf, ContentType = "PDF" });
+            foreach (CLS_gMaestraInfo v in Vouchers("")) new CLS_gMaestraDAL().Save(v.ID == 4 ? With(v, x => x.IdPDF = pdf) : v);
+        }
+
+        public static readonly byte[] Pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4\n% factura A4 adjunta\n%%EOF\n");
+
+        public static T With<T>(T item, Action<T> change)
+        {
+            change(item);
+            return item;
         }
 
         public static string Uuid(string book, int id) => string.Format("{0}0000000-0000-4000-8000-00000000000{1}", book == "SAT" ? "A" : "B", id);
