@@ -17,7 +17,11 @@ namespace AuditaNET.Tests
     /// <summary>Opens the vouchers screen through the ANAA option and drives it as a person would.</summary>
     public static class Screen
     {
-        public static void Run(Action<xANC110012, Dialogs> body, params string[] parameters)
+        public static void Run(Action<xANC110012, Dialogs> body, params string[] parameters) =>
+            Open(body, () => new CLS_MenuOptions("ANAA") { ParameterList = parameters.ToList() }.PerformOption());
+
+        /// <summary>Runs the body on the screen that open shows modally, then closes it.</summary>
+        public static void Open(Action<xANC110012, Dialogs> body, Action open)
         {
             Exception error = null;
             bool ran = false;
@@ -29,7 +33,7 @@ namespace AuditaNET.Tests
                     catch (Exception e) { error = e; }
                     finally { f.Close(); }
                 });
-                new CLS_MenuOptions("ANAA") { ParameterList = parameters.ToList() }.PerformOption();
+                open();
             }
             if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
             Assert.True(ran);

@@ -85,6 +85,7 @@ namespace AuditaNET.Tests
                 estatus.Rows.Add(Uuid(suffix, 1), "Vigente");
                 estatus.Rows.Add(Uuid(suffix, 2), "Cancelado");
                 estatus.Rows.Add(Uuid(suffix, 3), "Vigente");
+                estatus.Rows.Add(Uuid(suffix, 4), "Vigente");
             }
             SqlHelper.Save(CONFIG.SystemConnectionString, sys);
             foreach (CLS_gMaestraInfo v in Vouchers("SAT")) new CLS_gMaestraSAT_DAL().Save(v);

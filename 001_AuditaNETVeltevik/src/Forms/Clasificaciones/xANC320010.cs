@@ -56,7 +56,7 @@ namespace AuditaNETVeltevik.Forms.Clasificaciones
             CLS_AgrupacionesInfo agrupacion = agrupacionesBAL.GetEntityObjects(AgrupacionId);
             Text = string.Format("{0} - {1} {2}/{3}", _ProgramName, GroupName, Mes, Anio);
             var list = agrupacion == null ? new System.Collections.Generic.List<CLS_gMaestraInfo>()
-                : gMaestraBAL.GetEntityObjectsbyMesAño(Mes, Anio, false, fields, auditaNET ? 1 : 0, agrupacion.Origen).FindAll(x => x.AgrupacionId == AgrupacionId);
+                : gMaestraBAL.GetEntityObjectsbyMesAño(Mes, Anio, false, fields, auditaNET ? 1 : 0, agrupacion.Origen).FindAll(x => x.AgrupacionId == AgrupacionId && !x.Cancelado);
             ComprobantesGrid.DataSource = list.Select(x => new { x.ID, x.Serie, x.Folio, x.uuid, x.RFCEmisor, x.RFCReceptor, x.Cancelado, x.Subtotal, x.Iva, x.Total }).ToList();
             TotalLabel.Text = string.Format("{0} comprobantes   Total: {1:N2}", list.Count, list.Sum(x => x.Total));
         }
