@@ -129,7 +129,7 @@ namespace AuditaNET.Tests
                 Serie = "A", Folio = id.ToString(), uuid = Uuid(book, id), RFCEmisor = id == 4 ? "PRO010101AAA" : "EMP010101AAA",
                 RFCReceptor = id == 4 ? "EMP010101AAA" : "CLI010101AAA", RazonSocialEmisor = "Emisor " + id, RazonSocialReceptor = "Receptor " + id,
                 Subtotal = subtotal, Iva = iva, Descuento = descuento, Total = subtotal + iva - descuento, Moneda = moneda, TipoDeCambio = tipoCambio,
-                VersionCFDI = "4.0", FechaTimbrado = new DateTime(Year, Month, id), Informacion = "Documento Válido", IsValid = true,
+                VersionCFDI = "4.0", FechaTimbrado = new DateTime(Year, Month, id), FechaFacturacion = new DateTime(Year, Month, id), Informacion = "Documento Válido", IsValid = true,
                 TipoNomina = origen == "Recibos de Nómina" ? "O" : null, PolizaGenerada = id == 4,
             };
             v.XML = string.Format("<cfdi:Comprobante xmlns:cfdi=\"http://www.sat.gob.mx/cfd/4\" Version=\"4.0\" Serie=\"A\" Folio=\"{0}\" SubTotal=\"{1}\" Total=\"{2}\">\n  <cfdi:Emisor Rfc=\"{3}\" />\n  <cfdi:Receptor Rfc=\"{4}\" />\n{5}</cfdi:Comprobante>",

@@ -529,8 +529,8 @@ namespace AuditaNETVeltevik.Forms
                     if (TempGridCheckMarkSelection != null && TempGridCheckMarkSelection.SelectedCount > 0)
                     {
                         List<GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo> gMaestraInfoList = new List<GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo>();
-                        // Rows are cast to the CONSOFT CLS_gMaestraInfo type, which the dialog
-                        // expects. It is not the aliased Veltevik type used in the grid lists.
+                        // Rows are cast to the CLS_gMaestraInfo type the dialog expects, the
+                        // same type as the grid lists.
                         for (int index = 0; index < TempGridCheckMarkSelection.SelectedCount; index++)
                             gMaestraInfoList.Add(TempGridCheckMarkSelection.GetSelectedRow(index) as GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo);
 
