@@ -40,8 +40,12 @@ namespace AuditaNET.Tests
                 object Field(string name) => f.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f);
                 if (f.GetType().Name == "MessageBoxForm")
                 {
-                    Messages.Add((string)Field("msgbox_text"));
-                    Said(Messages.Last());
+                    // A message of a file dialog itself (e.g. a missing start folder) is the dialog's, not the program's.
+                    if (!Application.OpenForms.Cast<Form>().Any(d => d.GetType().Name == "DialogForm"))
+                    {
+                        Messages.Add((string)Field("msgbox_text"));
+                        Said(Messages.Last());
+                    }
                     f.DialogResult = (MessageBoxButtons)Field("msgbox_buttons") == MessageBoxButtons.OK ? DialogResult.OK : Reply;
                 }
                 else if (f.GetType().Name == "DialogForm")
@@ -50,8 +54,9 @@ namespace AuditaNET.Tests
                     if (owner is FolderBrowserDialog fb && Folder != null) fb.SelectedPath = Folder;
                     if (owner is FileDialog && File != null)
                     {
+                        if (Application.OpenForms.Cast<Form>().Any(m => m.GetType().Name == "MessageBoxForm")) continue;
                         ((Control)Private(owner, "fileNameComboBox")).Text = File;
-                        ((Button)Private(owner, "openSaveButton")).PerformClick();
+                        f.BeginInvoke((Action)(() => { if (f.Visible) ((Button)Private(owner, "openSaveButton")).PerformClick(); }));
                     }
                     else
                         f.DialogResult = owner is FolderBrowserDialog && Folder != null ? DialogResult.OK : DialogResult.Cancel;

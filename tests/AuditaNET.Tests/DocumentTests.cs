@@ -23,6 +23,8 @@ namespace AuditaNET.Tests
         {
             CreateProject();
             Directory.CreateDirectory(folder);
+            // Mono's file dialog can't take a typed path while it stands in a missing Desktop folder.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
         }
 
         static void RemoveXml(int id)
