@@ -48,13 +48,21 @@ namespace GuardataVeltevikCore.DataLayer
             return list;
         }
 
-        /// <summary>Inserts the voucher, or updates the row of its ID; returns the ID.</summary>
+        /// <summary>Amounts that the screen converts in place for display (SeConvirtioMXN), with the rate it adjusts.</summary>
+        static readonly string[] DisplayAmounts = { "Total", "Subtotal", "Iva", "Descuento", "TipoDeCambio" };
+
+        /// <summary>
+        /// Inserts the voucher, or updates the row of its ID; returns the ID. An update keeps the stored XML
+        /// when the voucher carries none (it was read without it), and the stored amounts when the voucher's
+        /// were converted for display.
+        /// </summary>
         public int Save(CLS_gMaestraInfo info, CLS_gMaestraInfo.FieldNames names = null)
         {
             names = names ?? FieldName;
             DataSet ds = SqlHelper.Open(CONFIG.SystemConnectionString);
             DataTable book = Book(ds, names);
             DataRow row = book.AsEnumerable().FirstOrDefault(r => Convert.ToInt32(r[names.ID]) == info.ID);
+            bool stored = row != null;
             if (row == null)
             {
                 if (info.ID <= 0) info.ID = SqlHelper.NextId(book, names.ID);
@@ -63,6 +71,8 @@ namespace GuardataVeltevikCore.DataLayer
             foreach (var m in Map(names))
             {
                 object value = m.Property.GetValue(info);
+                if (stored && ((m.Property.Name == "XML" && value == null) || (info.SeConvirtioMXN && DisplayAmounts.Contains(m.Property.Name))))
+                    continue;
                 row[m.Column] = value == null || (value is DateTime d && d == DateTime.MinValue) ? DBNull.Value : value;
             }
             SqlHelper.Save(CONFIG.SystemConnectionString, ds);

@@ -59,7 +59,12 @@ namespace AuditaNET.Tests
                 f.Press("ShowCancelledbarButtonItem");
                 f.Wait();
                 f.Select(1, 2, 3);
+                var shown = f.Rows();
                 f.Press("ValidarVsSATBarButtonItem");
+                f.Wait();
+                Assert.Equal(new[] { false, true, false }, f.Rows().OrderBy(x => x.ID).Select(x => x.Cancelado));
+                Assert.DoesNotContain(f.Rows(), x => shown.Contains(x));
+                Assert.False(f.View().IsFindPanelVisible);
                 Assert.StartsWith("El proceso de validación ha finalizado, se encontraron: \r\n1 comprobantes cancelados en SAT.\r\n1 comprobantes cancelados en el Sistema.\r\n0 comprobantes NO", dialogs.Messages[1].Replace(Environment.NewLine, "\r\n"));
                 Assert.False(Sat(1).Cancelado);
                 Assert.True(Sat(2).Cancelado);
@@ -69,6 +74,7 @@ namespace AuditaNET.Tests
                 f.Choose(3);
                 f.Select(4);
                 f.Press("ValidarVsSATBarButtonItem");
+                f.Wait();
                 Assert.Contains("0 comprobantes NO encontrados", dialogs.Messages[2]);
                 f.Choose(5);
                 f.Select(5);
@@ -98,13 +104,14 @@ namespace AuditaNET.Tests
             {
                 f.Search(Year, Month);
                 dialogs.On<xANC150010>(d => { d.AnioNumericUpDown.Value = 2025; d.AceptarButton.PerformClick(); });
-                f.Select(1);
+                f.Select(2);
                 f.Press("CambiarañoBarButtonItem");
                 f.Wait();
-                Assert.Equal(2025, Sat(1).Año);
+                Assert.Equal(2025, Sat(2).Año);
+                AssertKeeps(Sat(2), "SAT", "Año");
                 Assert.Equal(Year, Convert.ToInt32(f.AnioSpinEdit.EditValue));
                 Assert.Equal(Month - 1, f.MonthComboBoxEdit.SelectedIndex);
-                Assert.Equal(new[] { 2 }, f.Rows().Select(x => x.ID));
+                Assert.Equal(new[] { 1 }, f.Rows().Select(x => x.ID));
             }, "1", "[ProjectId=1]");
         }
 
@@ -118,13 +125,14 @@ namespace AuditaNET.Tests
                 dialogs.On<xANC140010>(d =>
                 {
                     listed = d.AgrupacionesListBox.Items.Cast<CLS_AgrupacionesInfo>().Select(a => a.Nombre).ToArray();
-                    d.AgrupacionesListBox.SelectedIndex = 1;
+                    d.AgrupacionesListBox.SelectedIndex = 0;
                     d.AsignarButton.PerformClick();
                 });
-                f.Select(1);
+                f.Select(2);
                 f.Press("AgrupacionBarButtonItem");
                 Assert.Equal(new[] { "Ventas nacionales", "Ventas exportación" }, listed);
-                Assert.Equal(2, Sat(1).AgrupacionId);
+                Assert.Equal(1, Sat(2).AgrupacionId);
+                AssertKeeps(Sat(2), "SAT", "AgrupacionId");
                 Assert.Equal(0, f.Selector().SelectedCount);
             }, "1", "[ProjectId=1]");
         }

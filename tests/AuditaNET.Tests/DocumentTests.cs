@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using AuditaNETVeltevik.Forms;
 using AuditaNETVeltevikCore.DataLayer;
 using GuardataVeltevikCore.DataLayer;
+using GuardataVeltevikCore.EntityObjects;
 using LORVAVEX.EVRERA.DataAccess;
 using LORVAVEX.EVRERA.GLOBAL;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
@@ -30,7 +31,9 @@ namespace AuditaNET.Tests
         static void RemoveXml(int id)
         {
             var dal = new CLS_gMaestraSAT_DAL();
-            dal.Save(With(dal.Select(x => x.ID == id).Single(), x => x.XML = null));
+            DataSet ds = SqlHelper.Open(CONFIG.SystemConnectionString);
+            dal.Book(ds).Select().Single(r => (int)r[dal.FieldName.ID] == id)[dal.FieldName.XML] = DBNull.Value;
+            SqlHelper.Save(CONFIG.SystemConnectionString, ds);
         }
 
         static DataTable Table(string name) => SqlHelper.Open(CONFIG.SystemConnectionString).Tables[name];
@@ -86,15 +89,16 @@ namespace AuditaNET.Tests
             {
                 f.Search(Year, Month);
                 dialogs.File = chosen;
-                f.Select(1);
+                f.Select(2);
                 f.Press("VerPDFBarButtonItem");
                 Assert.Equal("Este documento no tiene un PDF adjunto, ¿desea agregar uno?", dialogs.Messages.Single());
-                int idPdf = new CLS_gMaestraDAL().Select(x => x.ID == 1).Single().IdPDF;
-                Assert.Equal("A1.pdf", new CLS_FileAttach().GetFileAttach(idPdf, true).FileName);
+                CLS_gMaestraInfo stored = new CLS_gMaestraDAL().Select(x => x.ID == 2).Single();
+                Assert.Equal("A2.pdf", new CLS_FileAttach().GetFileAttach(stored.IdPDF, true).FileName);
+                AssertKeeps(stored, "", "IdPDF");
 
-                string temp = Path.Combine(Application.StartupPath, "Temp", "A1.pdf");
+                string temp = Path.Combine(Application.StartupPath, "Temp", "A2.pdf");
                 File.Delete(temp);
-                f.Select(1);
+                f.Select(2);
                 f.Press("VerPDFBarButtonItem");
                 Assert.Equal(Pdf, File.ReadAllBytes(temp));
             }, "0", "[ProjectId=1]");

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using AuditaNETVeltevik.Classes;
 using AuditaNETVeltevikCore.DataLayer;
 using GuardataVeltevikCore.DataLayer;
@@ -99,6 +100,14 @@ namespace AuditaNET.Tests
         {
             change(item);
             return item;
+        }
+
+        /// <summary>Asserts the stored voucher still holds the sample's value in every field but the changed ones.</summary>
+        public static void AssertKeeps(CLS_gMaestraInfo stored, string book, params string[] changed)
+        {
+            CLS_gMaestraInfo given = Vouchers(book)[stored.ID - 1];
+            foreach (var p in typeof(CLS_gMaestraInfo).GetProperties().Where(p => !changed.Contains(p.Name)))
+                Assert.Equal((p.Name, p.GetValue(given)), (p.Name, p.GetValue(stored)));
         }
 
         public static string Uuid(string book, int id) => string.Format("{0}0000000-0000-4000-8000-00000000000{1}", book == "SAT" ? "A" : "B", id);

@@ -276,7 +276,7 @@ namespace AuditaNETVeltevik.Forms {
                 if (splashScreenManager1.IsSplashFormVisible)
                     splashScreenManager1.CloseWaitForm();
 
-                SearchbarButtonItem.PerformClick();
+                SearchSimpleButton.PerformClick();
             }
         }
         private void DesmarcarPolizaBarButtonItem_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e) {
