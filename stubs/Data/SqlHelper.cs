@@ -122,7 +122,6 @@ namespace LORVAVEX.EVRERA.DataAccess
             {
                 { "usp_RPT_AuditaNet_ResumenMensual", (ds, p) => SummaryProcedures.Resumen(ds, SummaryProcedures.Sat, p["@Anio"], p["@Mes"], p["@Mes"], p["@Cancelados"], p["@Origen"]) },
                 { "usp_RPT_AUDITANET_RESUMENMENSUALXRANGOMES", (ds, p) => SummaryProcedures.Resumen(ds, SummaryProcedures.Sat, p["@ANIO"], p["@MESINICIAL"], p["@MESFINAL"], p["@Cancelados"], p["@Origen"]) },
-                { "usp_RPT_Guardata_ResumenMensual", (ds, p) => SummaryProcedures.Resumen(ds, SummaryProcedures.Guardata, p["@Anio"], p["@Mes"], p["@Mes"], p["@Cancelados"], p["@Origen"]) },
                 { "usp_RPT_GUARDATA_RESUMENMENSUALXRANGOMES", (ds, p) => SummaryProcedures.Resumen(ds, SummaryProcedures.Guardata, p["@ANIO"], p["@MESINICIAL"], p["@MESFINAL"], p["@Cancelados"], p["@Origen"]) },
             };
     }

@@ -1,5 +1,5 @@
 // Stand-in for the SQL Server stored procedures of the monthly summaries (usp_RPT_AuditaNet_ResumenMensual,
-// usp_RPT_AUDITANET_RESUMENMENSUALXRANGOMES and Guardata's pair): the same sums as the report script,
+// usp_RPT_AUDITANET_RESUMENMENSUALXRANGOMES and Guardata's usp_RPT_GUARDATA_RESUMENMENSUALXRANGOMES): the same sums as the report script,
 // per agrupación and origin, over the book's rows.
 using System;
 using System.Data;

@@ -11,7 +11,6 @@ namespace LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects
     public class CLS_MenuInfo
     {
         public int Id { get; set; }
-        public int ParentId { get; set; }
         public string OptionName { get; set; }
     }
 }

@@ -13,16 +13,12 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
 {
     public class CLS_Report
     {
-        /// <summary>Name and parameter values of the last report shown.</summary>
-        public static string LastShown { get; private set; }
-
         public void PerformReport(int reportId, ArrayList parameters, int x)
         {
             CLS_ReportInfo report = new CLS_ReportDAL().GetReport(reportId);
             if (report == null)
                 throw new Exception(string.Format("No existe el reporte {0}.", reportId));
             string[] values = parameters.Cast<object>().Select((p, i) => string.Format("Parámetro {0}: {1}", i + 1, p)).ToArray();
-            LastShown = string.Format("{0} ({1})", report.Name, string.Join("; ", values));
             Form frm = new Form { Text = report.Name, Width = 480, Height = 320 };
             frm.Controls.Add(new TextBox { Multiline = true, ReadOnly = true, Dock = DockStyle.Fill, Text = string.Join(Environment.NewLine, values) });
             frm.Show();

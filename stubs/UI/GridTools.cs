@@ -101,9 +101,6 @@ namespace LORVAVEX.MINETRA.WinForms.Common
     {
         const string Ns = "urn:schemas-microsoft-com:office:spreadsheet";
 
-        /// <summary>The file the last export wrote.</summary>
-        public static string LastExportPath { get; private set; }
-
         /// <summary>
         /// Writes the grid's shown columns and filtered rows, as shown, to an Excel (SpreadsheetML)
         /// file in the temp folder and asks the system to open it; a machine with no viewer just keeps the file.
@@ -126,7 +123,6 @@ namespace LORVAVEX.MINETRA.WinForms.Common
                     WriteRow(writer, columns.Select(c => view.GetRowCellDisplayText(handle, c)));
                 writer.WriteEndDocument();
             }
-            LastExportPath = path;
             try { Process.Start(new ProcessStartInfo(path) { UseShellExecute = true }); }
             catch { }
         }

@@ -177,12 +177,10 @@ namespace AuditaNET.Tests
                 f.Search(Year, Month);
                 f.Choose(1);
                 string total = null, title = null;
-                bool configuration = true;
-                dialogs.On<xANC320010>(d => { total = d.TotalLabel.Text; title = d.Text; configuration = d.ConfigurationPanel.Visible; d.Close(); });
+                dialogs.On<xANC320010>(d => { total = d.TotalLabel.Text; title = d.Text; d.Close(); });
                 f.Press("ReportesBarButtonItem");
                 Assert.Equal(string.Format("1 comprobantes   Total: {0:N2}", 1160), total);
                 Assert.StartsWith("AuditaNET - Ventas nacionales", title);
-                Assert.False(configuration);
             }, "1", "[ProjectId=1]");
         }
 

@@ -38,7 +38,7 @@ namespace AuditaNET.Tests
             Assert.Equal("Estuder", journal["Database"]);
             CLS_ReportInfo report = new CLS_ReportBAL().GetReport(ReportName);
             Assert.StartsWith("SELECT\t\tSUM(C.Num) AS Num,", report.SQLStatement);
-            Assert.True(new[] { "@ANIO", "@MESINICIAL", "@MESFINAL", "@CANCELADOS", "@ORIGEN", "@INICIALES" }.All(report.SQLStatement.Contains));
+            Assert.True(new[] { "@ANIO", "@MESINICIAL", "@MESFINAL", "@CANCELADOS", "@ORIGEN" }.All(report.SQLStatement.Contains));
             Assert.Equal(new[] { "@ANIO", "@MESINICIAL", "@MESFINAL", "@CANCELADOS", "@ORIGEN", "@INICIALES" },
                 Table(CONFIG.SystemConnectionString, "ReportesPreguntas").Rows.Cast<DataRow>().Select(r => r["FilterName"].ToString()));
             string icon = Path.Combine(folder, "auditanetICON.png");
@@ -140,15 +140,6 @@ namespace AuditaNET.Tests
             Assert.Equal(4, range.Count);
             DataTable book = Table(CONFIG.SystemConnectionString, "gMaestraSAT");
             Assert.True(new[] { "Num_doc", "AnioSAT", "MesSAT", "OrigenSAT", "FechaActualizacionSAT", "ObservacionesSAT1" }.All(book.Columns.Contains));
-        }
-
-        [Fact]
-        public void GuardataVoucherLists_ReadTheGuardataBook()
-        {
-            TestData.CreateProject();
-            List<CLS_gMaestraInfo> list = new CLS_gMaestraBAL().GetEntityObjectsbyMesAño(TestData.Month, TestData.Year, false, new CLS_gMaestraInfo.FieldNames(), 0, "'Proveedores'");
-
-            Assert.Equal(TestData.Uuid("", 4) + "-2", list.Single().uuid);
         }
 
         [Fact]

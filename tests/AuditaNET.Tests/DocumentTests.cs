@@ -141,9 +141,10 @@ namespace AuditaNET.Tests
                 f.Search(Year, Month);
                 f.Select(2, 1);
                 f.Press("VerPrintFormatBarButtonItem");
-                Assert.Equal("GetComprobantesSAT (Parámetro 1: 2,1)", CLS_Report.LastShown);
+                Form report = Application.OpenForms.Cast<Form>().Single(x => x.Text == "GetComprobantesSAT");
+                Assert.Equal("Parámetro 1: 2,1", report.Controls[0].Text);
                 Assert.Equal(0, Table("QRCodes").Rows.Count);
-                Application.OpenForms.Cast<Form>().Single(x => x.Text == "GetComprobantesSAT").Close();
+                report.Close();
 
                 DataSet sys = SqlHelper.Open(CONFIG.SystemConnectionString);
                 sys.Tables["Reportes"].Select("Nombre='GetComprobantesSAT'")[0].Delete();

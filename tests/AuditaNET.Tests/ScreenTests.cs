@@ -176,8 +176,9 @@ namespace AuditaNET.Tests
                 Assert.Equal(forms + 1, Application.OpenForms.Count);
                 preview.Close();
 
+                string[] files = Directory.GetFiles(Path.GetTempPath(), "*.xls");
                 f.Press("ExportExcelbarButtonItem");
-                string excel = File.ReadAllText(CLS_Excel.LastExportPath);
+                string excel = File.ReadAllText(Directory.GetFiles(Path.GetTempPath(), "*.xls").Except(files).Single());
                 Assert.Contains("RFC receptor", excel);
                 Assert.Contains(TestData.Uuid("SAT", 2), excel);
                 Assert.DoesNotContain("RFC emisor", excel);

@@ -18,8 +18,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using AuditaNETVeltevik.Controls;
-using GuardataVeltevikCore.BusinessLayer;
-using GuardataVeltevikCore.EntityObjects;
 using CLS_gMaestraInfo = GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo;
 using CLS_gMaestraBAL = GuardataVeltevikCore.BusinessLayer.CLS_gMaestraBAL;
 

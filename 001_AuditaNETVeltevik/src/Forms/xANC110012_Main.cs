@@ -18,12 +18,8 @@ using GuardataVeltevikCore.EntityObjects;
 using GuardataVeltevikCore.BusinessLayer;
 using LORVAVEX.MINETRA.WinForms;
 using AuditaNETVeltevikCore.EntityObjects;
-using GuardataVeltevikCore.BusinessLayer;
-using GuardataVeltevikCore.EntityObjects;
-using AuditaNETVeltevikCore.EntityObjects;
 using AuditaNETVeltevikCore.BusinessLayer;
 using DevExpress.Utils;
-using GuardataVeltevikCore;
 using GuardataVeltevikCore;
 
 namespace AuditaNETVeltevik.Forms

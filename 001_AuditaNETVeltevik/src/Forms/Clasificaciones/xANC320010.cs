@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Windows.Forms;
 using AuditaNETVeltevikCore.BusinessLayer;
@@ -10,8 +9,7 @@ namespace AuditaNETVeltevik.Forms.Clasificaciones
 {
     /// <summary>
     /// Reporte de una clasificación: los comprobantes de la agrupación en el año y mes, con su total,
-    /// del programa indicado (AuditaNET lee los libros del SAT, Guardata los suyos). Los botones de
-    /// configuración permiten consultar otro año y mes.
+    /// del programa indicado (AuditaNET lee los libros del SAT, Guardata los suyos).
     /// </summary>
     public class xANC320010 : Form
     {
@@ -23,28 +21,15 @@ namespace AuditaNETVeltevik.Forms.Clasificaciones
         public string _ProgramName { get; set; }
         internal readonly DataGridView ComprobantesGrid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false };
         internal readonly Label TotalLabel = new Label { Dock = DockStyle.Bottom, Height = 24 };
-        internal readonly FlowLayoutPanel ConfigurationPanel = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 32 };
-        internal readonly NumericUpDown AnioNumericUpDown = new NumericUpDown { Minimum = 2011, Maximum = 2100 };
-        internal readonly NumericUpDown MesNumericUpDown = new NumericUpDown { Minimum = 1, Maximum = 12 };
-        internal readonly Button ActualizarButton = new Button { Text = "Actualizar" };
 
         public xANC320010()
         {
             Width = 900;
             Height = 500;
             StartPosition = FormStartPosition.CenterParent;
-            ConfigurationPanel.Controls.AddRange(new Control[] { AnioNumericUpDown, MesNumericUpDown, ActualizarButton });
             Controls.Add(ComprobantesGrid);
-            Controls.Add(ConfigurationPanel);
             Controls.Add(TotalLabel);
-            ActualizarButton.Click += (s, e) => { Anio = (int)AnioNumericUpDown.Value; Mes = (int)MesNumericUpDown.Value; LoadReport(); };
-            Load += (s, e) =>
-            {
-                ConfigurationPanel.Visible = ShowConfigurationButtons;
-                AnioNumericUpDown.Value = Math.Max(AnioNumericUpDown.Minimum, Anio);
-                MesNumericUpDown.Value = Math.Max(1, Mes);
-                LoadReport();
-            };
+            Load += (s, e) => LoadReport();
         }
 
         internal void LoadReport()
