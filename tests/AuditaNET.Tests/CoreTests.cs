@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using AuditaNETVeltevikCore.BusinessLayer;
 using AuditaNETVeltevikCore.EntityObjects;
-using GuardataVeltevikCore.BusinessLayer;
 using GuardataVeltevikCore.EntityObjects;
 using LORVAVEX.EVRERA.DataAccess;
 using LORVAVEX.EVRERA.GLOBAL;

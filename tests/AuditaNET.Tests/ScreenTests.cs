@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Columns;
 using LORVAVEX.EVRERA.GLOBAL;
-using LORVAVEX.MINETRA.WinForms.Common;
 using Xunit;
 using static AuditaNET.Tests.TestData;
 
