@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using AuditaNETVeltevik.Forms;
 using AuditaNETVeltevikCore.DataLayer;
+using DevExpress.XtraBars;
 using GuardataVeltevikCore.DataLayer;
 using GuardataVeltevikCore.EntityObjects;
 using LORVAVEX.EVRERA.DataAccess;
@@ -59,6 +60,19 @@ namespace AuditaNET.Tests
                 Assert.StartsWith("Solo debe seleccionar un xml para poder visualizarlo.", dialogs.Messages[0]);
                 Assert.StartsWith("El registro seleccionado no contiene el XML.", dialogs.Messages[1]);
             }, "1", "[ProjectId=1]");
+        }
+
+        [Fact]
+        public void OlderScreen_ViewXmlOrReceiptWithoutASelectionSaysSo()
+        {
+            using (xANC110010_MISATIX f = new xANC110010_MISATIX())
+            using (Dialogs dialogs = new Dialogs())
+            {
+                f.Show();
+                ProgramTests.Field<BarButtonItem>(f, "VerXMLbarButtonItem").PerformClick();
+                ProgramTests.Field<BarButtonItem>(f, "VerACBarButtonItem").PerformClick();
+                Assert.Equal(2, dialogs.Messages.Count(m => m.StartsWith("Solo debe seleccionar un xml para poder visualizarlo.")));
+            }
         }
 
         [Fact]

@@ -54,17 +54,19 @@ namespace AuditaNETVeltevik.Forms
                     for (int i = 0; i < TempGridCheckMarkSelection.SelectedCount; i++) selectedComprobantes.Add(TempGridCheckMarkSelection.GetSelectedRow(i) as CLS_gMaestraInfo);
                     if (selectedComprobantes.Count > 0)
                     {
-                        Grupos.xANC300010 shwFrmGrupoeditor = new Grupos.xANC300010();
-                        shwFrmGrupoeditor.CurrentSatellite_Misatix = CurrentSatellite_MISATIX;
-                        shwFrmGrupoeditor.CurrentSettings_Misatix = CurrentSettings_MISATIX;
-                        shwFrmGrupoeditor.gMaestraList = selectedComprobantes;
-                        // SelectedIndex is zero-based, so adding one gives a month from 1 to 12.
-                        // For example, index 0 becomes month 1.
-                        shwFrmGrupoeditor.MesProceso = MonthComboBoxEdit.SelectedIndex + 1;
-                        shwFrmGrupoeditor.AnioProceso = Convert.ToInt32(AnioSpinEdit.EditValue);
-                        // The selection is cleared only after the group editor closes, so the
-                        // editor works on the list captured here.
-                        shwFrmGrupoeditor.ShowDialog();
+                        using (Grupos.xANC300010 shwFrmGrupoeditor = new Grupos.xANC300010())
+                        {
+                            shwFrmGrupoeditor.CurrentSatellite_Misatix = CurrentSatellite_MISATIX;
+                            shwFrmGrupoeditor.CurrentSettings_Misatix = CurrentSettings_MISATIX;
+                            shwFrmGrupoeditor.gMaestraList = selectedComprobantes;
+                            // SelectedIndex is zero-based, so adding one gives a month from 1 to 12.
+                            // For example, index 0 becomes month 1.
+                            shwFrmGrupoeditor.MesProceso = MonthComboBoxEdit.SelectedIndex + 1;
+                            shwFrmGrupoeditor.AnioProceso = Convert.ToInt32(AnioSpinEdit.EditValue);
+                            // The selection is cleared only after the group editor closes, so the
+                            // editor works on the list captured here.
+                            shwFrmGrupoeditor.ShowDialog();
+                        }
 
                         // Liberar selección de máscara de selección
                         TempGridCheckMarkSelection.ClearSelection();
@@ -218,7 +220,7 @@ namespace AuditaNETVeltevik.Forms
                 }
                 catch (Exception ex)
                 {MessageBox.Show(ex.Message + System.Environment.NewLine + ex.StackTrace, "Información", MessageBoxButtons.OK, MessageBoxIcon.Information);}
-                finally {bEnableEvents = true; Cursor = Cursors.Default; TempGridCheckMarkSelection.ClearSelection();}
+                finally {bEnableEvents = true; Cursor = Cursors.Default; TempGridCheckMarkSelection?.ClearSelection();}
             }
         }
 
@@ -262,7 +264,7 @@ namespace AuditaNETVeltevik.Forms
                 {
                     bEnableEvents = true;
                     Cursor = Cursors.Default;
-                    TempGridCheckMarkSelection.ClearSelection();
+                    TempGridCheckMarkSelection?.ClearSelection();
                 }
             }
         }
@@ -300,45 +302,43 @@ namespace AuditaNETVeltevik.Forms
                         // Obtener lote
                         ArrayList lote = new ArrayList();
                         string query = string.Empty;
+                        CLS_QRCodeBAL qrCodeBAL = new CLS_QRCodeBAL();
+                        CLS_gComprobanteInfo fact = new CLS_gComprobanteInfo();
                         // This builds one comma-separated list of IDs, for example "12,15,20". It
                         // is added to lote as a single element, so all selected invoices print in
                         // one run.
                         for (int i = 0; i < TempGridCheckMarkSelection.SelectedCount; i++)
                         {
-                            // When the loop ends, info holds the last selected row, so the QR code
-                            // below is built only for that invoice.
                             info = TempGridCheckMarkSelection.GetSelectedRow(i) as CLS_gMaestraInfo;
                             if (string.IsNullOrEmpty(query))
                                 query = info.ID.ToString();
                             else
                                 query = string.Format("{0},{1}", query, info.ID);
+
+                            // Seleccionar los datos del comprobante firmado
+                            fact = CurrentSettings_MISATIX.ComprobanteBAL.GetEntityObject(info.ID);
+
+                            // The QR code row of each invoice, keyed by 99 and its ID, exists only
+                            // while the report runs and is removed right after. If fact is null, no
+                            // QR code is inserted.
+                            if (fact != null)
+                                qrCodeBAL.BuildAndInsertQRCode(99, info.ID,
+                                                    info.Total,
+                                                    info.TipoDeCambio,
+                                                    info.VersionCFDI,
+                                                    fact.SelloCFD,
+                                                    info.RFCEmisor,
+                                                    info.RFCReceptor,
+                                                    info.uuid,
+                                                    2);
                         }
                         lote.Add(query);
 
-                        CLS_QRCodeBAL qrCodeBAL = new CLS_QRCodeBAL();
-                        CLS_gComprobanteInfo fact = new CLS_gComprobanteInfo();
-                        // Seleccionar los datos del comprobante firmado
-                        fact = CurrentSettings_MISATIX.ComprobanteBAL.GetEntityObject(info.ID);
-
-                        // The QR code row, keyed by 99 and the invoice ID, exists only while the
-                        // report runs and is removed right after. If fact is null, no QR code is
-                        // inserted.
-                        if (fact != null)
-                            qrCodeBAL.BuildAndInsertQRCode(99, info.ID,
-                                                info.Total,
-                                                info.TipoDeCambio,
-                                                info.VersionCFDI,
-                                                fact.SelloCFD,
-                                                info.RFCEmisor,
-                                                info.RFCReceptor,
-                                                info.uuid,
-                                                2);
-
-                        // PerformReport runs before DeleteQRCode, so the QR row is present while
-                        // the report runs. If the report throws, the delete does not run.
+                        // PerformReport runs before DeleteQRCode, so the QR rows are present while
+                        // the report runs. They are deleted also when the report throws.
                         CLS_Report Reportdefinition = new CLS_Report();
-                        Reportdefinition.PerformReport(ReportInfo.Id, lote, 0);
-                        qrCodeBAL.DeleteQRCode(99, info.ID);
+                        try { Reportdefinition.PerformReport(ReportInfo.Id, lote, 0); }
+                        finally { qrCodeBAL.DeleteQRCode(99, query); }
                         
                         #endregion
 
@@ -395,8 +395,10 @@ namespace AuditaNETVeltevik.Forms
                         pdfProcess.StartInfo.FileName = tmpxml;
                         pdfProcess.Start();
                         // The UI thread blocks until the program opened for the PDF exits. The
-                        // temporary copy is deleted only after that.
-                        pdfProcess.WaitForExit();
+                        // temporary copy is deleted only after that. WaitForExit throws when the
+                        // shell hands the file to an already running viewer, so that is ignored.
+                        try { pdfProcess.WaitForExit(); }
+                        catch { }
                         try
                         {
                             // A failed delete, for example while the file is still locked, is
@@ -487,7 +489,7 @@ namespace AuditaNETVeltevik.Forms
                                 {
                                     try
                                     {
-                                        splashScreenManager1.SetWaitFormCaption(String.Format("Exportando [{0} de {1}]", i, TempGridCheckMarkSelection.SelectedCount));
+                                        splashScreenManager1.SetWaitFormCaption(String.Format("Exportando [{0} de {1}]", i + 1, TempGridCheckMarkSelection.SelectedCount));
                                         splashScreenManager1.SetWaitFormDescription(String.Format("Exportando [{0}] ...", gMaestraTL.uuid));
                                         string res = CurrentSettings_MISATIX.m_gMaestraBAL.GetGenericXML(gMaestraTL.uuid);
                                         // Whitespace between tags is removed. For example, "</a>\n
@@ -503,9 +505,9 @@ namespace AuditaNETVeltevik.Forms
                                     }
                                     catch (Exception ex)
                                     {
-                                        // A failure does not stop the loop. errors holds only the
-                                        // message of the most recent failure.
-                                        errors = String.Format("La factura con UUID [{0}] no contiene XML. Algunas veces el SAT no devuelve el XML de las facturas. Favor de revisar en el portal de contribuyente del SAT. {1} {2}", gMaestraTL.uuid, ex.Message, ex.StackTrace);
+                                        // A failure does not stop the loop. errors collects the
+                                        // message of every failure.
+                                        errors += String.Format("La factura con UUID [{0}] no contiene XML. Algunas veces el SAT no devuelve el XML de las facturas. Favor de revisar en el portal de contribuyente del SAT. {1} {2}{3}", gMaestraTL.uuid, ex.Message, ex.StackTrace, Environment.NewLine);
                                     }
                                 }
                             }
@@ -627,6 +629,7 @@ namespace AuditaNETVeltevik.Forms
                                 qrCodeBAL.DeleteQRCode(99, gMaestraTL.ID);
                                 #endregion
                             }
+                            rptDoc.Dispose();
 
                             if (splashScreenManager1.IsSplashFormVisible)
                             {
@@ -692,14 +695,14 @@ namespace AuditaNETVeltevik.Forms
                                         // hyphen, which can differ from the name actually written.
                                         CLS_Bitacora_BAL.pushBitacoraSAT("Descargas de XML", String.Format("{0}-{1}.xml", info.Serie, info.Folio), "", 0, "Descarga OK", info.Origen, "");
                                     }
-                                    catch (Exception)
+                                    catch (Exception ex)
                                     {
-                                        errors = String.Format("La factura con UUID [{0}] no contiene Acuse de Cancelación", info.uuid);
+                                        errors += String.Format("La factura con UUID [{0}] no contiene Acuse de Cancelación. {1}{2}", info.uuid, ex.Message, Environment.NewLine);
                                     }
                                 }
                             }
 
-                            // Only the last failing UUID is reported, after all receipts have been
+                            // Every failing UUID is reported, after all receipts have been
                             // attempted.
                             if (!String.IsNullOrEmpty(errors)) throw new Exception(errors);
                             MessageBox.Show("Archivos descargados correctamente.", "Información", MessageBoxButtons.OK, MessageBoxIcon.Information);

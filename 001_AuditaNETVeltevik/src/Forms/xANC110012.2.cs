@@ -145,12 +145,17 @@ namespace AuditaNETVeltevik.Forms {
         }
 
         private void ValidarVsSATBarButtonItem_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e) {
+            // Like the other handlers, this one is ignored while another runs, so a click made
+            // while the loop below pumps messages cannot clear the selection it reads.
+            if (!bEnableEvents)
+                return;
+            bEnableEvents = false;
             try {
                 int nCancelSat = 0, nCancelSys = 0, nNotFound = 0;
 
-                // There is no null check on the selection here, unlike the other handlers, and
-                // this handler does not look at bEnableEvents. The finally block always clears the
-                // selection and triggers a new search, even after this early exception.
+                // There is no null check on the selection here, unlike the other handlers. The
+                // finally block always clears the selection and triggers a new search, even after
+                // this early exception.
                 if (TempGridCheckMarkSelection.SelectedCount == 0)
                     throw new Exception("No se ha seleccionado ningún comprobante para validar.");
                 else {
@@ -269,7 +274,7 @@ namespace AuditaNETVeltevik.Forms {
             } catch (Exception ex) {
                 MessageBox.Show(ex.Message, "Informacion ", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             } finally {
-                TempGridCheckMarkSelection.ClearSelection();
+                TempGridCheckMarkSelection?.ClearSelection();
                 SetProgramMessage(string.Empty);
                 bEnableEvents = true;
                 this.Cursor = Cursors.Default;
@@ -309,10 +314,11 @@ namespace AuditaNETVeltevik.Forms {
             if (bEnableEvents) {
                 bEnableEvents = false;
                 try {
-                    Forms.Grupos.xANC290010 dlgForm = new Forms.Grupos.xANC290010();
-                    dlgForm.CurrentSatellite = CurrentSatellite;
-                    dlgForm.CurrentSettings = CurrentSettings;
-                    dlgForm.ShowDialog();
+                    using (Forms.Grupos.xANC290010 dlgForm = new Forms.Grupos.xANC290010()) {
+                        dlgForm.CurrentSatellite = CurrentSatellite;
+                        dlgForm.CurrentSettings = CurrentSettings;
+                        dlgForm.ShowDialog();
+                    }
                 } catch (Exception ex) {
                     MessageBox.Show(string.Format("VerGruposBarButtonItem_ItemClick: {0}", ex.Message), "Información",
                                                     MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -337,14 +343,15 @@ namespace AuditaNETVeltevik.Forms {
                         gMaestraInfoList.Add(TempGridCheckMarkSelection.GetSelectedRow(i) as CLS_gMaestraInfo);
                     }
                     if (gMaestraInfoList.Count > 0) {
-                        AuditaNETVeltevik.Forms.Grupos.xANC300010 dlgForm = new Forms.Grupos.xANC300010();
-                        dlgForm.CurrentSatellite = CurrentSatellite;
-                        dlgForm.CurrentSettings = CurrentSettings;
-                        dlgForm.gMaestraList = gMaestraInfoList;
-                        // SelectedIndex is zero-based, so index 0 is month 1.
-                        dlgForm.MesProceso = MonthComboBoxEdit.SelectedIndex + 1;
-                        dlgForm.AnioProceso = Convert.ToInt32(AnioSpinEdit.EditValue);
-                        dlgForm.ShowDialog();
+                        using (AuditaNETVeltevik.Forms.Grupos.xANC300010 dlgForm = new Forms.Grupos.xANC300010()) {
+                            dlgForm.CurrentSatellite = CurrentSatellite;
+                            dlgForm.CurrentSettings = CurrentSettings;
+                            dlgForm.gMaestraList = gMaestraInfoList;
+                            // SelectedIndex is zero-based, so index 0 is month 1.
+                            dlgForm.MesProceso = MonthComboBoxEdit.SelectedIndex + 1;
+                            dlgForm.AnioProceso = Convert.ToInt32(AnioSpinEdit.EditValue);
+                            dlgForm.ShowDialog();
+                        }
                         TempGridCheckMarkSelection.ClearSelection();
                     }
                 }
@@ -457,7 +464,7 @@ namespace AuditaNETVeltevik.Forms {
                 } finally {
                     bEnableEvents = true;
                     this.Cursor = Cursors.Default;
-                    TempGridCheckMarkSelection.ClearSelection();
+                    TempGridCheckMarkSelection?.ClearSelection();
                 }
             }
         }
@@ -490,7 +497,7 @@ namespace AuditaNETVeltevik.Forms {
                 } finally {
                     bEnableEvents = true;
                     this.Cursor = Cursors.Default;
-                    TempGridCheckMarkSelection.ClearSelection();
+                    TempGridCheckMarkSelection?.ClearSelection();
                 }
             }
         }

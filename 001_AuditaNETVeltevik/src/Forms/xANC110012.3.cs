@@ -93,12 +93,11 @@ namespace AuditaNETVeltevik.Forms
                             results.Add(gMaestraIds);
 
                             CLS_Report oCLS_Report = new CLS_Report();
-                            oCLS_Report.PerformReport(this.ReportInfo.Id, results, 0);
                             // The QR rows inserted in the loop above are only needed while the
                             // report renders, so they are removed by the same satellite id and the
-                            // full comma-separated id list once PerformReport returns. If the
-                            // report throws, this line is skipped and the rows stay behind.
-                            oCLS_QRCodeBAL.DeleteQRCode(SatId, gMaestraIds);
+                            // full comma-separated id list once PerformReport returns or throws.
+                            try { oCLS_Report.PerformReport(this.ReportInfo.Id, results, 0); }
+                            finally { oCLS_QRCodeBAL.DeleteQRCode(SatId, gMaestraIds); }
                             TempGridCheckMarkSelection.ClearSelection();
                         }
                 }
@@ -207,9 +206,8 @@ namespace AuditaNETVeltevik.Forms
                 }
                 finally
                 {
-                    // This runs even after the error path. When no selection object exists, the
-                    // exception raised above reaches this line with a null selection.
-                    TempGridCheckMarkSelection.ClearSelection();
+                    // This runs even after the error path, also when no selection object exists.
+                    TempGridCheckMarkSelection?.ClearSelection();
                     bEnableEvents = true;
                     Cursor = Cursors.Default;
                 }
@@ -253,9 +251,9 @@ namespace AuditaNETVeltevik.Forms
                                     {
                                         try
                                         {
-                                            // The counter starts at 0, so the caption reads "0 de
-                                            // N" for the first file.
-                                            this.splashScreenManager1.SetWaitFormCaption(string.Format("Exportando [{0} de {1}]", i, TempGridCheckMarkSelection.SelectedCount));
+                                            // The counter is shown one-based, for example "1 de N"
+                                            // for the first file.
+                                            this.splashScreenManager1.SetWaitFormCaption(string.Format("Exportando [{0} de {1}]", i + 1, TempGridCheckMarkSelection.SelectedCount));
                                             this.splashScreenManager1.SetWaitFormDescription(string.Format("Exportando [{0}] ...", entoMaestra.uuid));
 
                                             string originalString = CurrentSettings.m_gMaestraBAL.GetGenericXML(entoMaestra.uuid);
@@ -271,10 +269,10 @@ namespace AuditaNETVeltevik.Forms
                                         }
                                         catch (Exception ex)
                                         {
-                                            // Each failure overwrites pErrores, so after the loop
-                                            // only the last failing invoice is reported. The other
-                                            // files are still written.
-                                            pErrores = string.Format("La factura con UUID [{0}] no contiene XML. Algunas veces el SAT no devuelve el XML de las facturas. Favor de revisar en el portal de contribuyente del SAT. {1} {2}", entoMaestra.uuid, ex.Message, ex.StackTrace);
+                                            // Each failure is added to pErrores, so after the loop
+                                            // every failing invoice is reported. The other files
+                                            // are still written.
+                                            pErrores += string.Format("La factura con UUID [{0}] no contiene XML. Algunas veces el SAT no devuelve el XML de las facturas. Favor de revisar en el portal de contribuyente del SAT. {1} {2}{3}", entoMaestra.uuid, ex.Message, ex.StackTrace, Environment.NewLine);
                                         }
                                     }
                                 }
@@ -298,7 +296,7 @@ namespace AuditaNETVeltevik.Forms
                 }
                 finally
                 {
-                    TempGridCheckMarkSelection.ClearSelection();
+                    TempGridCheckMarkSelection?.ClearSelection();
                     if (this.splashScreenManager1.IsSplashFormVisible)
                         this.splashScreenManager1.CloseWaitForm();
                     bEnableEvents = true;
@@ -313,6 +311,7 @@ namespace AuditaNETVeltevik.Forms
             {
                 bEnableEvents = false;
                 Cursor.Current = Cursors.WaitCursor;
+                CrystalDecisions.CrystalReports.Engine.ReportDocument oRptNomina = null, oRptComprobante = null;
                 try
                 {
                     string pErrores = "";
@@ -341,8 +340,8 @@ namespace AuditaNETVeltevik.Forms
                                 // returns null, this line fails and nothing is exported.
                                 string rptPathNomina = oCLS_ReportBAL.GetRPTFilePath(Path.Combine(Application.StartupPath, "RPT"), oCLS_ReportInfoRecibosNomina.Id);
                                 string rptPathComprobante = oCLS_ReportBAL.GetRPTFilePath(Path.Combine(Application.StartupPath, "RPT"), oCLS_ReportInfoComprobante.Id);
-                                CrystalDecisions.CrystalReports.Engine.ReportDocument oRptNomina = CLS_Report.LoadRPT(rptPathNomina, null);
-                                CrystalDecisions.CrystalReports.Engine.ReportDocument oRptComprobante = CLS_Report.LoadRPT(rptPathComprobante, null);
+                                oRptNomina = CLS_Report.LoadRPT(rptPathNomina, null);
+                                oRptComprobante = CLS_Report.LoadRPT(rptPathComprobante, null);
 
                                 int SatId = (this.CurrentSatellite == SatelliteType.AuditaNET) ? 99 : 98;
 
@@ -401,8 +400,8 @@ namespace AuditaNETVeltevik.Forms
                                     oCLS_QRCodeBAL.DeleteQRCode(SatId, entoMaestra.ID);
                                 }
 
-                                // The report documents are closed only on the success path; an
-                                // exception inside the loop skips these lines.
+                                // The report documents are closed here on the success path; when
+                                // the loop throws, finally disposes them.
                                 oRptNomina.Close();
                                 oRptNomina.Dispose();
                                 oRptNomina = null;
@@ -430,7 +429,9 @@ namespace AuditaNETVeltevik.Forms
                 }
                 finally
                 {
-                    TempGridCheckMarkSelection.ClearSelection();
+                    TempGridCheckMarkSelection?.ClearSelection();
+                    oRptNomina?.Dispose();
+                    oRptComprobante?.Dispose();
                     bEnableEvents = true;
                     Cursor = Cursors.Default;
                     if (this.splashScreenManager1.IsSplashFormVisible)
@@ -478,22 +479,19 @@ namespace AuditaNETVeltevik.Forms
                                             // acknowledgement" for this invoice.
                                             string originalString = entoMaestra.XML.Trim();
                                             originalString = Regex.Replace(originalString, ">\\s+<", "><", RegexOptions.None);
-                                            // The writer is closed only when the write succeeds;
-                                            // an exception here leaves it open until it is
-                                            // collected.
-                                            StreamWriter sw = new StreamWriter(Path.Combine(RutaDescarga, String.Format("{0}.xml", ((CLS_gMaestraBAL)CurrentSettings.m_gMaestraBAL).GetMaestraOutputFileName(entoMaestra, CurrentSettings.OutputNameFormat))));
-                                            sw.Write(originalString);
-                                            sw.Close();
+                                            // The writer is closed also when the write fails.
+                                            using (StreamWriter sw = new StreamWriter(Path.Combine(RutaDescarga, String.Format("{0}.xml", ((CLS_gMaestraBAL)CurrentSettings.m_gMaestraBAL).GetMaestraOutputFileName(entoMaestra, CurrentSettings.OutputNameFormat)))))
+                                                sw.Write(originalString);
 
                                             // The log file name here uses a dash between Serie and
                                             // Folio, for example "A-120.xml".
                                             CLS_Bitacora_BAL.pushBitacoraSAT("Descargas de XML", String.Format("{0}-{1}.xml", entoMaestra.Serie, entoMaestra.Folio), "", 0, "Descarga OK", entoMaestra.Origen, "");
                                         }
-                                        catch (Exception)
+                                        catch (Exception ex)
                                         {
-                                            // As with the XML download, only the last failing UUID
-                                            // is kept in the message.
-                                            pErrores = string.Format("La factura con UUID [{0}] no contiene Acuse de Cancelación", entoMaestra.uuid);
+                                            // As with the XML download, every failing UUID is kept
+                                            // in the message, with the error's detail.
+                                            pErrores += string.Format("La factura con UUID [{0}] no contiene Acuse de Cancelación. {1}{2}", entoMaestra.uuid, ex.Message, Environment.NewLine);
                                         }
                                     }
                                 }

@@ -72,7 +72,7 @@ namespace AuditaNETVeltevik.Forms
                         {
                             // A range search needs the end month to be no earlier than the start
                             // month. For example, start 5 and end 3 throw here, and the catch
-                            // shows the message and turns events back on.
+                            // shows the message and turns events, the pivot and the status back.
                             if (mesFinal < Mes)
                                 throw new Exception("El mes final no puede ser menor que el mes inicial.");
                             callback.RunMethod(new Thread(() => this.SearchSummaryByRangeOfMonths(CurrentSettings.m_gMaestraBAL, Anio, Mes, mesFinal, this.m_IsCancelledVisible, Origen)));
@@ -88,6 +88,8 @@ namespace AuditaNETVeltevik.Forms
                     bEnableEvents = true;
                     MessageBox.Show(ex.Message + Environment.NewLine + ex.StackTrace, "Información", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     LoadingSplash.Hide();
+                    ctrL_GeneralAgrupacion1.pivot.Enabled = true;
+                    this.SetProgramMessage(string.Empty);
                 }
                 finally
                 {

@@ -264,8 +264,10 @@ namespace AuditaNETVeltevik.Forms
             }
             if (CurrentSatellite == SatelliteType.AuditaNET)
             {
-                // " SAT" is appended to the current caption, not set, so each call adds it again.
-                this.Text = string.Format("{0} {1}", this.Text, "SAT");
+                // " SAT" is appended to the current caption once; a reload through reloadData
+                // finds it there and leaves the caption as it is.
+                if (!this.Text.EndsWith(" SAT"))
+                    this.Text = string.Format("{0} {1}", this.Text, "SAT");
 
                 CancelarbarButtonItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
                 ValidarVsSATBarButtonItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Always;
@@ -387,9 +389,10 @@ namespace AuditaNETVeltevik.Forms
                 CLS_PermissionBAL bal = new CLS_PermissionBAL();
                 // Permission indexes differ by satellite. For AuditaNET, 0 to 2 are the Clientes,
                 // Proveedores and payroll origins. For Guardata, 0 enables cancelling, 1 enables
-                // validation and 2 to 4 are the origins. The label text is appended to and not
-                // cleared, building a quoted comma-separated list that RemoveOrigen can parse. A
-                // null permission object leaves everything as it was.
+                // validation and 2 to 4 are the origins. The label text is cleared, then appended
+                // to, building a quoted comma-separated list that RemoveOrigen can parse, so a
+                // reload lists each origin once. A null permission object leaves the list empty.
+                OrigenlabelControl.Text = string.Empty;
                 if (CurrentSatellite == SatelliteType.AuditaNET)
                 {
                     CLS_PERMISOS permisoAudi = bal.GetUserPermissionsOverAuditaNet();
@@ -572,7 +575,9 @@ namespace AuditaNETVeltevik.Forms
                     }
 
                     SetProgramMessage("Cargando información");
-                    TempGridCheckMarkSelection = new GridCheckBoxRowSelector(ImportGrid1View);
+                    // The selector adds its check column to the grid, so a reload keeps the one made first.
+                    if (TempGridCheckMarkSelection == null)
+                        TempGridCheckMarkSelection = new GridCheckBoxRowSelector(ImportGrid1View);
                     this.FormNameBarStaticItem.Caption = this.Name;
                     loadActualDate();
                     LoadUserPermissions();
