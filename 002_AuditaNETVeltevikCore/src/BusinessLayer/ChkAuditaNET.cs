@@ -93,8 +93,8 @@ namespace AuditaNETVeltevikCore.BusinessLayer
                     // connections.
                     SqlHelper.CHKConnections = chkConnections;
 
-                    // The wait form is shown before the long checks and closed before the commit,
-                    // so a failure leaves it open.
+                    // The wait form is shown before the long checks and closed before the commit;
+                    // on a failure the catch below closes it.
                     DevExpress.XtraSplashScreen.SplashScreenManager.ShowForm(new Form(), typeof(LORVAVEX.MINETRA.WinForms.WaitForm1),
                     true, true, false);
                     DevExpress.XtraSplashScreen.SplashScreenManager.Default.SetWaitFormDescription("Verificando estructuras...");
@@ -135,6 +135,8 @@ namespace AuditaNETVeltevikCore.BusinessLayer
             }
             catch (Exception ex)
             {
+                if (DevExpress.XtraSplashScreen.SplashScreenManager.Default != null && DevExpress.XtraSplashScreen.SplashScreenManager.Default.IsSplashFormVisible)
+                    DevExpress.XtraSplashScreen.SplashScreenManager.CloseForm();
                 // Rolls back only when connections were assigned to SqlHelper. An exception thrown
                 // earlier skips the rollback.
                 if (SqlHelper.CHKConnections != null)
