@@ -575,9 +575,12 @@ namespace AuditaNETVeltevik.Forms
                     }
 
                     SetProgramMessage("Cargando información");
-                    // The selector adds its check column to the grid, so a reload keeps the one made first.
+                    // The selector adds its check column to the grid, so a reload keeps the one made
+                    // first and only empties it.
                     if (TempGridCheckMarkSelection == null)
                         TempGridCheckMarkSelection = new GridCheckBoxRowSelector(ImportGrid1View);
+                    else
+                        TempGridCheckMarkSelection.ClearSelection();
                     this.FormNameBarStaticItem.Caption = this.Name;
                     loadActualDate();
                     LoadUserPermissions();
