@@ -35,14 +35,6 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects
     }
 }
 
-namespace LORVAVEX.MINETRA.CoreFoundation.Estuder.DataLayer
-{
-    /// <summary>The maker's data access of the Estuder master tables; its callers only create it.</summary>
-    public class CLS_MAESTRA
-    {
-    }
-}
-
 namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer
 {
     public class CLS_ReportDAL

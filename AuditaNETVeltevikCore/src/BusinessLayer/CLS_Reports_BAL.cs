@@ -5,7 +5,6 @@ using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using LORVAVEX.EVRERA.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
-using LORVAVEX.MINETRA.CoreFoundation.Estuder.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects;
 
@@ -30,7 +29,6 @@ namespace AuditaNETVeltevikCore.BusinessLayer
         public int GetOrCreateResumenMensualByDateRange()
         {
             int reportId = 0;
-            CLS_MAESTRA maestraDal = new CLS_MAESTRA();
             // The SQL text comes from the resource file, so editing the resource changes the
             // stored report the next time it is saved.
             string desReport = Properties.Resources.scr_AuditaNet_ResumenMensualxRangoMes;
