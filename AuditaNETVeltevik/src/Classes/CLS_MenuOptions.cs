@@ -41,7 +41,7 @@ namespace AuditaNETVeltevik.Classes
                 // The "[ProjectId=...]" entry is removed so that the options below see only their
                 // own parameters. For example, comprobantesImportadosSAT reads positions 0 and 1.
                 string projectId = m_ParameterList.Find(x => x.Contains("[ProjectId="));
-                if (projectId != null && !string.IsNullOrEmpty(projectId))
+                if (!string.IsNullOrEmpty(projectId))
                     m_ParameterList.Remove(projectId);
             }
             switch (OptionKeys)
@@ -127,15 +127,15 @@ namespace AuditaNETVeltevik.Classes
                     // credentials are put in the connection strings.
                     if (!string.IsNullOrEmpty(CONFIG.Username))
                     {
-                        CONFIG.SystemConnectionString = string.Format(@"server={0};uid={1};pwd={2};database={3}", CONFIG.Server.ToString().Trim(), CONFIG.Username.ToString().Trim(), CONFIG.Password.ToString().Trim(), CONFIG.DbSystem.ToString().Trim());
-                        CONFIG.PassConnectionString = string.Format(@"server={0};uid={1};pwd={2};database={3}", CONFIG.Server.ToString().Trim(), CONFIG.Username.ToString().Trim(), CONFIG.Password.ToString().Trim(), CONFIG.DbPass.ToString().Trim());
-                        CONFIG.EstuderConnectionString = string.Format(@"server={0};uid={1};pwd={2};database={3}", CONFIG.Server.ToString().Trim(), CONFIG.Username.ToString().Trim(), CONFIG.Password.ToString().Trim(), CONFIG.DbEstuder.ToString().Trim());
+                        CONFIG.SystemConnectionString = string.Format(@"server={0};uid={1};pwd={2};database={3}", CONFIG.Server.Trim(), CONFIG.Username.Trim(), CONFIG.Password.Trim(), CONFIG.DbSystem.Trim());
+                        CONFIG.PassConnectionString = string.Format(@"server={0};uid={1};pwd={2};database={3}", CONFIG.Server.Trim(), CONFIG.Username.Trim(), CONFIG.Password.Trim(), CONFIG.DbPass.Trim());
+                        CONFIG.EstuderConnectionString = string.Format(@"server={0};uid={1};pwd={2};database={3}", CONFIG.Server.Trim(), CONFIG.Username.Trim(), CONFIG.Password.Trim(), CONFIG.DbEstuder.Trim());
                     }
                     else
                     {
-                        CONFIG.SystemConnectionString = string.Format(@"Persist Security Info=False; Integrated Security=True; Initial Catalog={0}; Server={1}", CONFIG.DbSystem.ToString().Trim(), CONFIG.Server.ToString().Trim());
-                        CONFIG.PassConnectionString = string.Format(@"Persist Security Info=False; Integrated Security=True; Initial Catalog={0}; Server={1}", CONFIG.DbPass.ToString().Trim(), CONFIG.Server.ToString().Trim());
-                        CONFIG.EstuderConnectionString = string.Format(@"Persist Security Info=False; Integrated Security=True; Initial Catalog={0}; Server={1}", CONFIG.DbEstuder.ToString().Trim(), CONFIG.Server.ToString().Trim());
+                        CONFIG.SystemConnectionString = string.Format(@"Persist Security Info=False; Integrated Security=True; Initial Catalog={0}; Server={1}", CONFIG.DbSystem.Trim(), CONFIG.Server.Trim());
+                        CONFIG.PassConnectionString = string.Format(@"Persist Security Info=False; Integrated Security=True; Initial Catalog={0}; Server={1}", CONFIG.DbPass.Trim(), CONFIG.Server.Trim());
+                        CONFIG.EstuderConnectionString = string.Format(@"Persist Security Info=False; Integrated Security=True; Initial Catalog={0}; Server={1}", CONFIG.DbEstuder.Trim(), CONFIG.Server.Trim());
                     }
 
                     // The CONN_STRING_* names cross-map to the databases: SIST takes the Estuder
@@ -144,9 +144,8 @@ namespace AuditaNETVeltevik.Classes
                     CONFIG.CONN_STRING_PASS = CONFIG.PassConnectionString;
                     CONFIG.CONN_STRING_BOOK = CONFIG.SystemConnectionString;
                     CONFIG.CLAVE_SISTEMA = AuditaNETVeltevik.Properties.Resources.ProgramName;
-                    string Connection = CONFIG.SystemConnectionString;
                     // Se comprueba que la conexion sea correcta
-                    if (!SqlHelper.VerifyDatabaseConnection(Connection))
+                    if (!SqlHelper.VerifyDatabaseConnection(CONFIG.SystemConnectionString))
                     {
                         MessageBox.Show(String.Format("No fue posible contectarse al proyecto especificado: {0}", projectNumber));
                         Environment.Exit(0);
@@ -208,7 +207,7 @@ namespace AuditaNETVeltevik.Classes
                 // The by-range-of-months flag is read only when there are exactly two parameters.
                 // The second parameter must be "1" to turn it on.
                 if (ParameterList != null && ParameterList.Count == 2)
-                    Frm.isByRangeOfMonths = ParameterList[1] == "1" ? true : false;
+                    Frm.isByRangeOfMonths = ParameterList[1] == "1";
                 PerformForm(Frm);
             }
             catch (Exception ex)
