@@ -189,7 +189,7 @@ namespace AuditaNETVeltevik.Forms
             ImportGrid1View.Layout += ImportGrid1View_Layout;
             ctrL_GeneralAgrupacion1.FocuserRowChanged += ctrL_GeneralAgrupacion1_FocuserRowChanged;
             SearchSimpleButton.Click += SearchSimpleButton_Click;
-            Activated += xANC110010_Activated;
+            Activated += xANC110012_Activated;
             Load += xANC110012_Load;
             FormClosing += xANC110012_FormClosing;
         }

@@ -91,9 +91,6 @@ namespace AuditaNETVeltevik.Forms
                     ctrL_GeneralAgrupacion1.pivot.Enabled = true;
                     this.SetProgramMessage(string.Empty);
                 }
-                finally
-                {
-                }
             }
         }
 
@@ -211,7 +208,7 @@ namespace AuditaNETVeltevik.Forms
                         if (OrigenesConsultados.Exists(x => x.Nombre == origen.Replace("'", string.Empty) && x.Consultado == false))
                         {
                             UpdateOrigen(origen.Replace("'", string.Empty));
-                            List<CLS_gMaestraInfo> gMaestralist = new List<CLS_gMaestraInfo>();
+                            List<CLS_gMaestraInfo> gMaestralist;
                             if (isByRangeOfMonths)
                             {
                                 gMaestralist = CurrentSettings.m_gMaestraBAL.GetEntityObjectsbyRangeMonths(MesInicial, MesFinal, Anio, false, CurrentSettings.FieldsMaestra, Convert.ToInt32(CurrentSatellite), origen);
@@ -484,7 +481,6 @@ namespace AuditaNETVeltevik.Forms
                                 TrabajadoresEspiritbarButtonItem.Visibility = BarItemVisibility.Never;
                             }
                         }
-                        catch (Exception error) { throw (error); }
                         finally
                         {
                             // This runs whether the grid fill succeeds or fails, so the pivot and

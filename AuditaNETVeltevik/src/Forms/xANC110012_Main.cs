@@ -116,7 +116,7 @@ namespace AuditaNETVeltevik.Forms
         /// <summary>
         /// Starts as Clientes because Load finishes by restoring the Clientes layout.
         /// </summary>
-        public string OrigenSeleccionado = "Clientes".Trim();
+        public string OrigenSeleccionado = "Clientes";
         #endregion
 
         #region Seccion de splash
@@ -345,14 +345,14 @@ namespace AuditaNETVeltevik.Forms
             {
                 CLS_xtraGridControl xtra = new CLS_xtraGridControl();
 
-                if (string.Equals(origen,"Recibos de Nómina".Trim()))
+                if (string.Equals(origen,"Recibos de Nómina"))
                 {
-                    OrigenSeleccionado = "Recibos de Nómina".Trim();
+                    OrigenSeleccionado = "Recibos de Nómina";
                     xtra.RestoreDevexpressLayout(GetNameLayout("Recibos de Nómina"), ImportGrid1View);
                 }
-                else if (string.Equals(origen, "Clientes".Trim()))
+                else if (string.Equals(origen, "Clientes"))
                 {
-                    OrigenSeleccionado = "Clientes".Trim();
+                    OrigenSeleccionado = "Clientes";
                     xtra.RestoreDevexpressLayout(GetNameLayout("Clientes"), ImportGrid1View);
                     // The visibility set after restoring wins over the saved layout. Clientes
                     // shows the receiver RFC and name, and Proveedores shows the issuer RFC and
@@ -364,9 +364,9 @@ namespace AuditaNETVeltevik.Forms
                     RFCReceptorGridColumn.Visible = true;
                     RazonSocialReceptorGridColumn.Visible = true;
                 }
-                else if (string.Equals(origen, "Proveedores".Trim()))
+                else if (string.Equals(origen, "Proveedores"))
                 {
-                    OrigenSeleccionado = "Proveedores".Trim();
+                    OrigenSeleccionado = "Proveedores";
                     xtra.RestoreDevexpressLayout(GetNameLayout("Proveedores"), ImportGrid1View);
                     RFCEmisorGridColumn.Visible = true;
                     RazonSocialEmisorGridColumn.Visible = true;
@@ -473,21 +473,17 @@ namespace AuditaNETVeltevik.Forms
 
         private string GetNameLayout(string Origen)
         {
-            string LayoutName = string.Empty;
             // The key joins the numeric satellite value and the origin, for example
             // "1_Proveedores" for AuditaNET. This keeps a separate layout per satellite and record
             // type.
-            LayoutName = CLS_xtraGridControl.GetLayoutName(Name, string.Format("{0}_{1}", (int)CurrentSatellite, Origen));
-            return LayoutName;
+            return CLS_xtraGridControl.GetLayoutName(Name, string.Format("{0}_{1}", (int)CurrentSatellite, Origen));
         }
 
         private string GetPathFileLayout(string Origen)
         {
-            string pathName = string.Empty;
             // The existence check in Load looks for the layout at this path under the
             // application's startup folder: Temp\v<layout name>.xml.
-            pathName = Path.Combine(Application.StartupPath, "Temp", string.Format("v{0}.xml", GetNameLayout(Origen)));
-            return pathName;
+            return Path.Combine(Application.StartupPath, "Temp", string.Format("v{0}.xml", GetNameLayout(Origen)));
         }
 
         private double ToCurrency(double _value, GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo _gInfo)
@@ -504,10 +500,10 @@ namespace AuditaNETVeltevik.Forms
             // check is case-sensitive, so "Ingreso" falls to the last branch. Example: 100 USD at
             // 20 for a Clientes "ingreso" gives 2000. _gInfo.Origen must not be null, since Trim()
             // on null throws NullReferenceException.
-            if ((string.Equals(_gInfo.Origen.Trim(), "Clientes".Trim()) && string.Equals(_gInfo.TipoComprobante, "ingreso")) ||
-                     (string.Equals(_gInfo.Origen.Trim(), "Proveedores".Trim()) && string.Equals(_gInfo.TipoComprobante, "egreso")))
+            if ((string.Equals(_gInfo.Origen.Trim(), "Clientes") && string.Equals(_gInfo.TipoComprobante, "ingreso")) ||
+                     (string.Equals(_gInfo.Origen.Trim(), "Proveedores") && string.Equals(_gInfo.TipoComprobante, "egreso")))
                 _value *= _gInfo.TipoDeCambio;
-            else if (string.Compare(_gInfo.Origen.Trim(), "Recibos de Nómina".Trim(), true) == 0 && string.Compare(_gInfo.TipoComprobante, "egreso", true) == 0)
+            else if (string.Compare(_gInfo.Origen.Trim(), "Recibos de Nómina", true) == 0 && string.Compare(_gInfo.TipoComprobante, "egreso", true) == 0)
                 _value = _value * _gInfo.TipoDeCambio * -1;
             else
                 _value = _value < 0 ? _value * _gInfo.TipoDeCambio : _value * _gInfo.TipoDeCambio * -1;
@@ -517,7 +513,7 @@ namespace AuditaNETVeltevik.Forms
 
         #region Eventos
 
-        private void xANC110010_Activated(object sender, EventArgs e)
+        private void xANC110012_Activated(object sender, EventArgs e)
         {
             if (this.bStart)
             {
@@ -591,11 +587,11 @@ namespace AuditaNETVeltevik.Forms
                         // is missing, so a user's saved layout is never overwritten. Clientes and
                         // Proveedores are saved from the grid as designed, before the payroll
                         // resource layout replaces it.
-                        if (!File.Exists(string.Format(@"{0}", GetPathFileLayout("Clientes"))))
+                        if (!File.Exists(GetPathFileLayout("Clientes")))
                             xtra.SaveDevexpressLayout(GetNameLayout("Clientes"), ImportGrid1View);
-                        if (!File.Exists(string.Format(@"{0}", GetPathFileLayout("Proveedores"))))
+                        if (!File.Exists(GetPathFileLayout("Proveedores")))
                             xtra.SaveDevexpressLayout(GetNameLayout("Proveedores"), ImportGrid1View);
-                        if (!File.Exists(string.Format(@"{0}", GetPathFileLayout("Recibos de Nómina"))))
+                        if (!File.Exists(GetPathFileLayout("Recibos de Nómina")))
                         {
                             // The payroll default comes from the embedded Recibo layout rather
                             // than the designer grid.
