@@ -27,7 +27,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace AuditaNETVeltevik.Forms
 {
@@ -57,7 +56,7 @@ namespace AuditaNETVeltevik.Forms
                             // The report template is chosen only from the first selected row, so a
                             // mixed selection of payroll receipts and other invoices prints every
                             // row with that first row's template.
-                            if (string.Equals(oCLS_gMaestraInfo.Origen.Trim(), "Recibos de Nómina".Trim()))
+                            if (string.Equals(oCLS_gMaestraInfo.Origen.Trim(), "Recibos de Nómina"))
                                 this.ReportInfo = oCLS_ReportBAL.GetReport(CurrentSettings.ReportNamegRecibos);
                             else
                                 this.ReportInfo = oCLS_ReportBAL.GetReport(CurrentSettings.ReportNamegComprobante);
@@ -137,9 +136,8 @@ namespace AuditaNETVeltevik.Forms
 
                     if (oCLS_gMaestraInfo.IdPDF > 0)
                     {
-                        CLS_FileAttachInfo entoFile = new CLS_FileAttachInfo();
                         CLS_FileAttach boFile = new CLS_FileAttach();
-                        entoFile = boFile.GetFileAttach(oCLS_gMaestraInfo.IdPDF, true);
+                        CLS_FileAttachInfo entoFile = boFile.GetFileAttach(oCLS_gMaestraInfo.IdPDF, true);
                         if (entoFile == null)
                             throw new Exception("No se puede obtener el archivo adjunto");
 
@@ -195,7 +193,7 @@ namespace AuditaNETVeltevik.Forms
                                 int IdAttach = oConnFile.Save(InfoAgrega);
 
                                 oCLS_gMaestraInfo.IdPDF = IdAttach;
-                                ((CLS_gMaestraBAL)CurrentSettings.m_gMaestraBAL).Save(oCLS_gMaestraInfo, null, null);
+                                CurrentSettings.m_gMaestraBAL.Save(oCLS_gMaestraInfo, null, null);
                             }
                         }
                     }
@@ -261,7 +259,7 @@ namespace AuditaNETVeltevik.Forms
                                             // <" becomes "><", before the XML is written to disk.
                                             originalString = Regex.Replace(originalString, ">\\s+<", "><", RegexOptions.None);
 
-                                            using (StreamWriter sw = new StreamWriter(Path.Combine(RutaDescarga, String.Format("{0}.xml", ((CLS_gMaestraBAL)CurrentSettings.m_gMaestraBAL).GetMaestraOutputFileName(entoMaestra, CurrentSettings.OutputNameFormat)))))
+                                            using (StreamWriter sw = new StreamWriter(Path.Combine(RutaDescarga, String.Format("{0}.xml", CurrentSettings.m_gMaestraBAL.GetMaestraOutputFileName(entoMaestra, CurrentSettings.OutputNameFormat)))))
                                             {
                                                 sw.Write(originalString);
                                                 sw.Close();
@@ -349,12 +347,11 @@ namespace AuditaNETVeltevik.Forms
                                 {
                                     this.splashScreenManager1.SetWaitFormDescription(string.Format("{0} de {1}", (i + 1), TempGridCheckMarkSelection.SelectedCount));
                                     CLS_gMaestraInfo entoMaestra = TempGridCheckMarkSelection.GetSelectedRow(i) as CLS_gMaestraInfo;
-                                    string PDFFileName = string.Format("{0}.PDF", ((CLS_gMaestraBAL)CurrentSettings.m_gMaestraBAL).GetMaestraOutputFileName(entoMaestra, CurrentSettings.OutputNameFormat));
+                                    string PDFFileName = string.Format("{0}.PDF", CurrentSettings.m_gMaestraBAL.GetMaestraOutputFileName(entoMaestra, CurrentSettings.OutputNameFormat));
                                     string PDFFileNameFinalPath = Path.Combine(RutaDescarga, PDFFileName);
 
                                     CLS_QRCodeBAL oCLS_QRCodeBAL = new CLS_QRCodeBAL();
-                                    CLS_gComprobanteInfo oCLS_gComprobanteInfo = new CLS_gComprobanteInfo();
-                                    oCLS_gComprobanteInfo = CurrentSettings.ComprobanteBAL.GetEntityObject(entoMaestra.ID);
+                                    CLS_gComprobanteInfo oCLS_gComprobanteInfo = CurrentSettings.ComprobanteBAL.GetEntityObject(entoMaestra.ID);
                                     if (oCLS_gComprobanteInfo != null)
                                         oCLS_QRCodeBAL.BuildAndInsertQRCode(SatId, entoMaestra.ID, entoMaestra.Total, entoMaestra.TipoDeCambio, entoMaestra.VersionCFDI, oCLS_gComprobanteInfo.SelloCFD, entoMaestra.RFCEmisor, entoMaestra.RFCReceptor, entoMaestra.uuid, 2);
 
@@ -362,9 +359,8 @@ namespace AuditaNETVeltevik.Forms
                                     // report is generated only when IdPDF is zero or negative.
                                     if (entoMaestra.IdPDF > 0)
                                     {
-                                        CLS_FileAttachInfo entoFiles = new CLS_FileAttachInfo();
                                         CLS_FileAttach boFiles = new CLS_FileAttach();
-                                        entoFiles = boFiles.GetFileAttach(entoMaestra.IdPDF, true);
+                                        CLS_FileAttachInfo entoFiles = boFiles.GetFileAttach(entoMaestra.IdPDF, true);
                                         // An attachment that is missing or has a non-positive Id
                                         // is skipped silently: no file is written and no error is
                                         // added.
@@ -382,7 +378,7 @@ namespace AuditaNETVeltevik.Forms
                                     else
                                     {
                                         CrystalDecisions.CrystalReports.Engine.ReportDocument oReportToUse = null;
-                                        if (string.Equals(entoMaestra.Origen.Trim(), "Recibos de Nómina".Trim()))
+                                        if (string.Equals(entoMaestra.Origen.Trim(), "Recibos de Nómina"))
                                             oReportToUse = oRptNomina;
                                         else
                                             oReportToUse = oRptComprobante;
@@ -473,14 +469,13 @@ namespace AuditaNETVeltevik.Forms
                                             // XML property of the grid row object, so that row now
                                             // holds the acknowledgement in place of its XML.
                                             entoMaestra.XML = entoMaestra.AcuseCancelado;
-                                            XmlDocument xDocTFD = new XmlDocument();
                                             // An empty or null acknowledgement makes Trim or the
                                             // write fail, and that failure is reported as "no
                                             // acknowledgement" for this invoice.
                                             string originalString = entoMaestra.XML.Trim();
                                             originalString = Regex.Replace(originalString, ">\\s+<", "><", RegexOptions.None);
                                             // The writer is closed also when the write fails.
-                                            using (StreamWriter sw = new StreamWriter(Path.Combine(RutaDescarga, String.Format("{0}.xml", ((CLS_gMaestraBAL)CurrentSettings.m_gMaestraBAL).GetMaestraOutputFileName(entoMaestra, CurrentSettings.OutputNameFormat)))))
+                                            using (StreamWriter sw = new StreamWriter(Path.Combine(RutaDescarga, String.Format("{0}.xml", CurrentSettings.m_gMaestraBAL.GetMaestraOutputFileName(entoMaestra, CurrentSettings.OutputNameFormat)))))
                                                 sw.Write(originalString);
 
                                             // The log file name here uses a dash between Serie and
@@ -544,7 +539,6 @@ namespace AuditaNETVeltevik.Forms
 
         private void ExportExcelbarButtonItem_ItemClick(object sender, ItemClickEventArgs e)
         {
-            // Exports a different grid control than the one the other grid buttons act on.
             CLS_Excel.ExportAndOpenExcelFile(ImportGrid2Control1);
         }
 

@@ -87,7 +87,7 @@ namespace AuditaNETVeltevik.Forms {
                                 }
                             }
                             // The events flag is switched on just for the PerformClick, because
-                            // the search handler presumably checks it. It is switched off again so
+                            // the search handler checks it. It is switched off again so
                             // the finally block is what re-enables events.
                             bEnableEvents = true;
                             SearchSimpleButton.PerformClick();
@@ -132,9 +132,8 @@ namespace AuditaNETVeltevik.Forms {
         /// and relations. For example the first relation's child "Concepto" becomes "Concepto0" and
         /// the next child becomes "...1".
         /// </summary>
-        private void Relations_CollectionChanged(object sender, EventArgs e) {
-            System.ComponentModel.CollectionChangeEventArgs r_e = (System.ComponentModel.CollectionChangeEventArgs)e;
-            DataRelation dr = (DataRelation)r_e.Element;
+        private void Relations_CollectionChanged(object sender, System.ComponentModel.CollectionChangeEventArgs e) {
+            DataRelation dr = (DataRelation)e.Element;
 
             // Both names are changed in place on the relation being added, before the counter
             // moves on.
@@ -160,14 +159,14 @@ namespace AuditaNETVeltevik.Forms {
                     throw new Exception("No se ha seleccionado ningún comprobante para validar.");
                 else {
                     CLS_ComprobanteBAL comprobanteBAL = new CLS_ComprobanteBAL();
-                    for (int aa = 0; aa < TempGridCheckMarkSelection.SelectedCount; aa++) {
+                    for (int i = 0; i < TempGridCheckMarkSelection.SelectedCount; i++) {
                         if (!splashScreenManager1.IsSplashFormVisible)
                             splashScreenManager1.ShowWaitForm();
-                        splashScreenManager1.SetWaitFormDescription(string.Format("Validando {0} de {1}", (aa + 1).ToString(), TempGridCheckMarkSelection.SelectedCount.ToString()));
+                        splashScreenManager1.SetWaitFormDescription(string.Format("Validando {0} de {1}", (i + 1).ToString(), TempGridCheckMarkSelection.SelectedCount.ToString()));
                         // DoEvents lets the wait form repaint between the calls to the tax
                         // authority, which run one by one on the UI thread.
                         Application.DoEvents();
-                        GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo iRow = TempGridCheckMarkSelection.GetSelectedRow(aa) as GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo;
+                        GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo iRow = TempGridCheckMarkSelection.GetSelectedRow(i) as GuardataVeltevikCore.EntityObjects.CLS_gMaestraInfo;
                         if (iRow != null) {
                             if (iRow.Cancelado)
                                 nCancelSys++;
@@ -234,7 +233,7 @@ namespace AuditaNETVeltevik.Forms {
                             // Any answer other than VIGENTE or CANCELADO was counted as not found
                             // above and leaves the row unchanged.
                             if (strSatEstatus == "VIGENTE" || strSatEstatus == "CANCELADO") {
-                                bValido = (strSatEstatus == "VIGENTE") ? true : false;
+                                bValido = strSatEstatus == "VIGENTE";
 
                                 if (!bValido)
                                     nCancelSat++;
@@ -247,13 +246,13 @@ namespace AuditaNETVeltevik.Forms {
                                     iRow.Cancelado = !bValido;
                                     iRow.Informacion = bValido ? "Documento Válido" : "Cancelado";
                                     if (CurrentSettings.m_gMaestraBAL.CancelOnSatellite(iRow, CurrentSettings.FieldsMaestra)) {
-                                        splashScreenManager1.SetWaitFormDescription(string.Format("Guardando Estatus de Factura {0} de {1}", (aa + 1).ToString(), TempGridCheckMarkSelection.SelectedCount.ToString()));
+                                        splashScreenManager1.SetWaitFormDescription(string.Format("Guardando Estatus de Factura {0} de {1}", (i + 1).ToString(), TempGridCheckMarkSelection.SelectedCount.ToString()));
                                         Application.DoEvents();
                                     }
                                 }
                             }
                         } else {
-                            splashScreenManager1.SetWaitFormDescription(string.Format("No se encontró Factura {0} de {1}", (aa + 1).ToString(), TempGridCheckMarkSelection.SelectedCount.ToString()));
+                            splashScreenManager1.SetWaitFormDescription(string.Format("No se encontró Factura {0} de {1}", (i + 1).ToString(), TempGridCheckMarkSelection.SelectedCount.ToString()));
                             Application.DoEvents();
                         }
                     }
@@ -291,8 +290,8 @@ namespace AuditaNETVeltevik.Forms {
                     this.Cursor = Cursors.WaitCursor;
                     if (TempGridCheckMarkSelection != null && TempGridCheckMarkSelection.SelectedCount > 0) {
                         List<string> lstIds = new List<string>();
-                        for (int aa = 0; aa < TempGridCheckMarkSelection.SelectedCount; aa++) {
-                            CLS_gMaestraInfo iRow = TempGridCheckMarkSelection.GetSelectedRow(aa) as CLS_gMaestraInfo;
+                        for (int i = 0; i < TempGridCheckMarkSelection.SelectedCount; i++) {
+                            CLS_gMaestraInfo iRow = TempGridCheckMarkSelection.GetSelectedRow(i) as CLS_gMaestraInfo;
                             if (iRow != null)
                                 lstIds.Add(iRow.ID.ToString());
                         }
