@@ -5,7 +5,6 @@ namespace AuditaNETVeltevik.Forms
     using System.Collections.Generic;
     using System.Text.RegularExpressions;
     using System.Windows.Forms;
-    using System.Xml;
     using LORVAVEX.MINETRA.CoreFoundation.eBook;
     using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
     using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
@@ -108,9 +107,9 @@ namespace AuditaNETVeltevik.Forms
 
                         // The using block disposes the report dialog once it closes. After that
                         // the grid selection is reset and the current date is reloaded.
-                        using (Clasificaciones.xANC320010 shwFrmReporteClasificaciones2 = shwFrmReporteClasificaciones)
+                        using (shwFrmReporteClasificaciones)
                         {
-                            shwFrmReporteClasificaciones2.ShowDialog(this);
+                            shwFrmReporteClasificaciones.ShowDialog(this);
 
                             TempGridCheckMarkSelection.ClearSelection();
 
@@ -290,7 +289,7 @@ namespace AuditaNETVeltevik.Forms
 
                         // Payroll receipts, found by their Origen text, use their own report name.
                         // Every other origin uses the invoice report.
-                        if (string.Equals(info.Origen.Trim(), ("Recibos de Nómina").Trim()))
+                        if (string.Equals(info.Origen.Trim(), "Recibos de Nómina"))
                             ReportInfo = ReportBAL.GetReport(CurrentSettings_MISATIX.ReportNamegRecibos);
                         else
                             ReportInfo = ReportBAL.GetReport(CurrentSettings_MISATIX.ReportNamegComprobante);
@@ -303,7 +302,7 @@ namespace AuditaNETVeltevik.Forms
                         ArrayList lote = new ArrayList();
                         string query = string.Empty;
                         CLS_QRCodeBAL qrCodeBAL = new CLS_QRCodeBAL();
-                        CLS_gComprobanteInfo fact = new CLS_gComprobanteInfo();
+                        CLS_gComprobanteInfo fact;
                         // This builds one comma-separated list of IDs, for example "12,15,20". It
                         // is added to lote as a single element, so all selected invoices print in
                         // one run.
@@ -375,9 +374,8 @@ namespace AuditaNETVeltevik.Forms
                     // offered the chance to attach one.
                     if (info.IdPDF > 0)
                     {
-                        CLS_FileAttachInfo fileAttach = new CLS_FileAttachInfo();
                         CLS_FileAttach FileAttachBAL = new CLS_FileAttach();
-                        fileAttach = FileAttachBAL.GetFileAttach(info.IdPDF, true);
+                        CLS_FileAttachInfo fileAttach = FileAttachBAL.GetFileAttach(info.IdPDF, true);
                         if (fileAttach == null)
                             throw new Exception("No se puede obtener el archivo adjunto");
 
@@ -388,11 +386,11 @@ namespace AuditaNETVeltevik.Forms
                         if (!System.IO.Directory.Exists(tmpPath)) System.IO.Directory.CreateDirectory(tmpPath);
                         // The stored file name is used as is, so a file with the same name in Temp
                         // is overwritten.
-                        string tmpxml = System.IO.Path.Combine(tmpPath, fileAttach.FileName);
+                        string tmpPdf = System.IO.Path.Combine(tmpPath, fileAttach.FileName);
 
-                        CLS_FileAccess.WriteFile(tmpxml, fileAttach.FileData);
+                        CLS_FileAccess.WriteFile(tmpPdf, fileAttach.FileData);
                         System.Diagnostics.Process pdfProcess = new System.Diagnostics.Process();
-                        pdfProcess.StartInfo.FileName = tmpxml;
+                        pdfProcess.StartInfo.FileName = tmpPdf;
                         pdfProcess.Start();
                         // The UI thread blocks until the program opened for the PDF exits. The
                         // temporary copy is deleted only after that. WaitForExit throws when the
@@ -403,7 +401,7 @@ namespace AuditaNETVeltevik.Forms
                         {
                             // A failed delete, for example while the file is still locked, is
                             // ignored so the view is not reported as an error.
-                            System.IO.File.Delete(tmpxml);
+                            System.IO.File.Delete(tmpPdf);
                         }
                         catch { }
                     }
@@ -552,23 +550,20 @@ namespace AuditaNETVeltevik.Forms
                                 splashScreenManager1.SetWaitFormDescription("...");
                             }
 
-                            CrystalDecisions.CrystalReports.Engine.ReportDocument rptDoc;
-                            
-                              rptDoc = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                            CrystalDecisions.CrystalReports.Engine.ReportDocument rptDoc = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                        
                             for (int i = 0; i < TempGridCheckMarkSelection.SelectedCount; i++)
                             {
                                 // The counter is shown one-based, for example "1 de 3".
                                 splashScreenManager1.SetWaitFormDescription(String.Format("{0} de {1}", i + 1, TempGridCheckMarkSelection.SelectedCount));
                                 CLS_gMaestraInfo gMaestraTL = TempGridCheckMarkSelection.GetSelectedRow(i) as CLS_gMaestraInfo;
-                                string output_file_name = String.Format("{0}.PDF", CurrentSettings_MISATIX.m_gMaestraBAL.GetMaestraOutputFileName(gMaestraTL, CurrentSettings_MISATIX.OutputNameFormat));
-                                string outputFileName = System.IO.Path.Combine(strFolderPath, output_file_name);
+                                string outputFileName = String.Format("{0}.PDF", CurrentSettings_MISATIX.m_gMaestraBAL.GetMaestraOutputFileName(gMaestraTL, CurrentSettings_MISATIX.OutputNameFormat));
+                                string outputFilePath = System.IO.Path.Combine(strFolderPath, outputFileName);
 
                                 #region FORMATO PERSONALIZADO
                                 CLS_QRCodeBAL qrCodeBAL = new CLS_QRCodeBAL();
-                                CLS_gComprobanteInfo fact = new CLS_gComprobanteInfo();
                                 // Seleccionar los datos del comprobante firmado
-                                fact = CurrentSettings_MISATIX.ComprobanteBAL.GetEntityObject(gMaestraTL.ID);
+                                CLS_gComprobanteInfo fact = CurrentSettings_MISATIX.ComprobanteBAL.GetEntityObject(gMaestraTL.ID);
 
                                 if (fact != null)
                                     qrCodeBAL.BuildAndInsertQRCode(99, gMaestraTL.ID,
@@ -585,13 +580,12 @@ namespace AuditaNETVeltevik.Forms
                                 // from the Crystal report.
                                 if (gMaestraTL.IdPDF > 0)
                                 {
-                                    CLS_FileAttachInfo fileAttach = new CLS_FileAttachInfo();
                                     CLS_FileAttach FileAttachBAL = new CLS_FileAttach();
-                                    fileAttach = FileAttachBAL.GetFileAttach(gMaestraTL.IdPDF, true);
+                                    CLS_FileAttachInfo fileAttach = FileAttachBAL.GetFileAttach(gMaestraTL.IdPDF, true);
 
                                     if (fileAttach != null && fileAttach.Id > 0)
                                     {
-                                        CLS_FileAccess.WriteFile(outputFileName, fileAttach.FileData);
+                                        CLS_FileAccess.WriteFile(outputFilePath, fileAttach.FileData);
                                         // The log entry is written only when a stored attachment
                                         // was copied, not for rendered reports.
                                         CLS_BitacoraBAL.PushBitacora("Descargas de PDF", String.Format("{0}{1}.xml", gMaestraTL.Serie, gMaestraTL.Folio), "", 0, "Descarga OK", gMaestraTL.TipoComprobante, "");
@@ -604,7 +598,7 @@ namespace AuditaNETVeltevik.Forms
 
                                     // The report is chosen per invoice by its Origen, so a mixed
                                     // selection can use both report layouts.
-                                    if (string.Equals(gMaestraTL.Origen.Trim(), ("Recibos de Nómina").Trim()))
+                                    if (string.Equals(gMaestraTL.Origen.Trim(), "Recibos de Nómina"))
                                         ReportInfo = ReportBAL.GetReport(CurrentSettings_MISATIX.ReportNamegRecibos);
                                     else
                                         ReportInfo = ReportBAL.GetReport(CurrentSettings_MISATIX.ReportNamegComprobante);
@@ -621,7 +615,7 @@ namespace AuditaNETVeltevik.Forms
                                     // invoice loads its own instance.
                                     using (CrystalDecisions.CrystalReports.Engine.ReportDocument rptTmp = CLS_Report.LoadRPT(rptPath, parameterValues))
                                     {
-                                        rptTmp.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, outputFileName);
+                                        rptTmp.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, outputFilePath);
                                     }
                                 }
                                 // The QR code row is removed per invoice, after either the copy or
@@ -682,7 +676,6 @@ namespace AuditaNETVeltevik.Forms
                                         // is caught and reported as a missing cancellation
                                         // receipt.
                                         info.XML = info.AcuseCancelado;
-                                        XmlDocument doc = new XmlDocument();
                                         string CadXML = info.XML.Trim();
                                         CadXML = Regex.Replace(CadXML, @">\s+<", "><");
 
